@@ -25,6 +25,8 @@ public class AppLog : MonoBehaviour {
         {
             GameObject go = new GameObject(typeof(AppLog).Name);
             g_Instance = go.AddComponent<AppLog>();
+            InitAndroid();
+            g_Instance.InitAndroid(cfg_AID, cfg_Name, cfg_ChannelID);
             // Kept across scene loads so the static entry points always reach a live instance.
             DontDestroyOnLoad(go);
         }
@@ -59,10 +61,12 @@ public class AppLog : MonoBehaviour {
     #region Android Method
     static void InitAndroid()
     {
+        m_JClass = new AndroidJavaObject(cfg_ClassName);
     }
 
     public void InitAndroid(int Aid,string appName, string channel)
     { 
+		if(m_JClass != null) m_JClass.Call("InitAppLog", Aid, appName, channel);
     }
 
     public void OnEventAndroid(string Event,string param)
@@ -71,7 +75,7 @@ public class AppLog : MonoBehaviour {
     }
     public void OnResumeAndroid()
     { 
-	 	if(m_JClass != null) m_JClass.Call("OnAppLogPause");
+	 	if(m_JClass != null) m_JClass.Call("OnAppLogResume");
     }
 
     public void OnPauseAndroid()

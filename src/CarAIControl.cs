@@ -280,7 +280,7 @@ public class CarAIControl : CarControl
         base.InitParams();
         if(RaceMgr.Inst.isAIMode)
         {
-            RoadDesc roaddesc = ((MapCreatorNormal)RaceMgr.Inst.CurRaceMode.MapCreator).CurRoadDesc;
+            RoadDesc roaddesc = ((MapCreatorGroup)RaceMgr.Inst.CurRaceMode.MapCreator).CurRoadDesc;
             m_BuffSpeedAddParam = roaddesc.speedAddPercent;
             m_BUffSpeedSubParam = roaddesc.speedSubPercent;
         }

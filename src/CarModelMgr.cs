@@ -391,6 +391,7 @@ public class CarModelMgr
         Util.SetParent(obj, m_UICarModelRoot);
         obj.transform.localEulerAngles = new Vector3(0, 180, 0);
         m_CurUIModel = obj.AddMissingComponent<CarModel>();
+        m_CurUIModel.IsLock = isLock;
         if (!isLock)
         {
             m_CurUIModel.PlayHuDong();

@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using DG.Tweening;
 using Game;
 using Advertisements;
-using Encrypt;
 
 /// <summary>
 /// Persistent bootstrap object: Awake publishes the static instance, loads config, then player data
@@ -38,6 +37,7 @@ public class LoadingMgr : MonoBehaviour
     private float m_CurTimeOut = 0;
 
     System.Action m_OnInitCallBack;
+    private bool m_IsInitSuccess = false;
 
     public string CurCountryCode;
 
@@ -90,6 +90,7 @@ public class LoadingMgr : MonoBehaviour
         InitLanguage();
 
         this.gameObject.AddMissingComponent<TimerMgr>();
+        this.gameObject.AddMissingComponent<RaceMgr>();
         // Keeps this object, its TimerMgr and the SDK hooks on its transform alive across scene
         // changes.
         DontDestroyOnLoad(this.gameObject);
@@ -199,6 +200,11 @@ public class LoadingMgr : MonoBehaviour
     public void InitCallBack(Action InitCallBack)
     {
         m_OnInitCallBack = InitCallBack;
+        // Loading may be done before the page registers.
+        if (m_IsInitSuccess)
+        {
+            InitSuccessCallBack();
+        }
     }
 
     public void InitSDK()
@@ -216,15 +222,21 @@ public class LoadingMgr : MonoBehaviour
         {
             ThirdPartEventTool.UnitEvent(ThirdPartEventType.first_start_loading);
             Global.gPlayerData.FirstStartLoadingOpen = true;
+            Global.gPlayerData.SaveData();
         }
         else
         {
             ThirdPartEventTool.UnitEvent(ThirdPartEventType.Start_Loading);
         }
+        InitSuccessCallBack();
     }
     private void InitSuccessCallBack()
     {
-
+        m_IsInitSuccess = true;
+        if (m_OnInitCallBack != null)
+        {
+            m_OnInitCallBack();
+        }
     }
 
     public bool JudgeCountryCodeIsCN()

@@ -8,6 +8,10 @@ using UnityEngine;
 public class MapCreatorGroup:MapCreatorBase
 {
     private bool isCreateView = false;
+    /// <summary>
+    /// 当前关卡地图信息
+    /// </summary>
+    public RoadDesc CurRoadDesc;
     public MapCreatorGroup()
     {
     }
@@ -35,6 +39,7 @@ public class MapCreatorGroup:MapCreatorBase
         {
             roadinfo = Game.TableMgr.GetInstance().GetRoadDesc(Level);
         }
+        CurRoadDesc = roadinfo;
 
         WeatherID = roadinfo.weatherID;
 

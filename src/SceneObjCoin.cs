@@ -223,10 +223,11 @@ public class SceneObjCoin : MonoBehaviour
         vCurCarPos = m_CarTrans.position;
         vCurCarFwd = m_CarTrans.forward;
 
-        if (m_bNeedDisappear)
+        if (m_bNeedDisappear && m_Count > 0)
         {
             // Checks only the last item in the sorted list, which is the farthest from the car at
-            // sort time; the group hides once that item is more than 20 units away.
+            // sort time; the group hides once that item is more than 20 units away. A physics
+            // object has no items and stays until SceneObjMgr.Finish.
             if (CalcDissqrMagnitude(m_Count - 1) >= cfg_DisAppearDis * cfg_DisAppearDis)
             {
                 SetState(SceneObjState.Invail);

@@ -6,7 +6,7 @@ using Tools;
 using UnityEngine;
 using System.Text;
 using Game;
-using ThirdPartNotifacation;
+using static ThirdPartNotifacation;
 
 public class ServerMgr
 {
@@ -910,11 +910,12 @@ public class ServerMgr
 
     private Dictionary<string, string> headers;
 
-    private List<JsonData> carInfoList = new List<JsonData>();
-    private List<JsonData> taskInfoList = new List<JsonData>();
-    private List<JsonData> carBuyNumList = new List<JsonData>();
+    // JSON arrays: LitJson 0.19 writes a List<JsonData> without the commas between its items
+    private JsonData carInfoList = JsonMapper.ToObject("[]");
+    private JsonData taskInfoList = JsonMapper.ToObject("[]");
+    private JsonData carBuyNumList = JsonMapper.ToObject("[]");
 
-    private List<JsonData> m_CarModelDataList = new List<JsonData>();
+    private JsonData m_CarModelDataList = JsonMapper.ToObject("[]");
 
     private Dictionary<string, string> m_AloneDataDic = new Dictionary<string, string>();
 

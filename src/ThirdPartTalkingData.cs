@@ -3,12 +3,13 @@ using LitJson;
 using UnityEngine;
 
 /// <summary>
-/// Every hook is an empty stub, so calls into it record nothing.
+/// Passes the game's events on to the TalkingData SDK.
 /// </summary>
 public class ThirdPartTalkingData : MonoBehaviour
     {
         public static void init()
         {
+            TalkingDataGA.OnStart(appId, channelId);
         }
 
         static void setAccount()
@@ -17,6 +18,7 @@ public class ThirdPartTalkingData : MonoBehaviour
 
         public static void onEvent(string Event, Dictionary<string, object> dic)
         {
+            TalkingDataGA.OnEvent(Event, dic);
         }
 
         //talkingdata appID   

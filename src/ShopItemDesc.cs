@@ -1,0 +1,8 @@
+// 商店道具表
+public struct ShopItemDesc
+{
+    public int id;
+    public int level;
+    public ShopItemEffectType effectType;
+    public float value;
+}

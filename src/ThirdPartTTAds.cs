@@ -1,0 +1,31 @@
+using UnityEngine;
+
+namespace Advertisements
+{
+    /// <summary>
+    /// The ad SDK's host, registered once on the loading object; its SDK side is started on the
+    /// Android side.
+    /// </summary>
+    public class ThirdPartTTAds : MonoBehaviour
+    {
+        private const string cfg_ClassName = "com.quararix.ads.unitysdk.Unity2Android";
+
+        private static ThirdPartTTAds g_Instance;
+        private AndroidJavaObject m_JClass;
+
+        public static void Init(Transform trans)
+        {
+            if (g_Instance != null)
+            {
+                Debugger.LogWarning("已经注册过了");
+                return;
+            }
+            if (trans != null)
+            {
+                g_Instance = trans.gameObject.AddMissingComponent<ThirdPartTTAds>();
+                g_Instance.m_JClass = new AndroidJavaObject(cfg_ClassName);
+                g_Instance.m_JClass.Call("InitTTAds");
+            }
+        }
+    }
+}

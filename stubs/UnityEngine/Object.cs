@@ -1,0 +1,131 @@
+// Part of the Unity engine stand-in: the base of every engine object, with Unity's "destroyed
+// objects compare equal to null" rule, Instantiate, Destroy and DontDestroyOnLoad.
+using System;
+
+namespace UnityEngine
+{
+    public class Object
+    {
+        private static int s_NextId;
+        private readonly int m_InstanceId = ++s_NextId;
+        private string m_Name = string.Empty;
+        internal bool m_Destroyed;
+
+        public virtual string name
+        {
+            get { return m_Name; }
+            set { m_Name = value; }
+        }
+
+        public int GetInstanceID()
+        {
+            return m_InstanceId;
+        }
+
+        public override string ToString()
+        {
+            return name + " (" + GetType().FullName + ")";
+        }
+
+        public override bool Equals(object other)
+        {
+            return ReferenceEquals(this, other);
+        }
+
+        public override int GetHashCode()
+        {
+            return m_InstanceId;
+        }
+
+        internal static bool IsAlive(Object obj)
+        {
+            return !ReferenceEquals(obj, null) && !obj.m_Destroyed;
+        }
+
+        public static bool operator ==(Object a, Object b)
+        {
+            bool aAlive = IsAlive(a);
+            bool bAlive = IsAlive(b);
+            if (!aAlive || !bAlive)
+            {
+                return aAlive == bAlive;
+            }
+            return ReferenceEquals(a, b);
+        }
+
+        public static bool operator !=(Object a, Object b)
+        {
+            return !(a == b);
+        }
+
+        public static implicit operator bool(Object obj)
+        {
+            return IsAlive(obj);
+        }
+
+        public static T Instantiate<T>(T original) where T : Object
+        {
+            return (T)Engine.Instantiate(original, null, false, Vector3.zero, Quaternion.identity);
+        }
+
+        public static T Instantiate<T>(T original, Transform parent) where T : Object
+        {
+            return (T)Engine.Instantiate(original, parent, false, Vector3.zero, Quaternion.identity);
+        }
+
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
+        {
+            return (T)Engine.Instantiate(original, null, true, position, rotation);
+        }
+
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
+        {
+            return (T)Engine.Instantiate(original, parent, true, position, rotation);
+        }
+
+        public static Object Instantiate(Object original)
+        {
+            return Engine.Instantiate(original, null, false, Vector3.zero, Quaternion.identity);
+        }
+
+        /// <summary>Takes effect at the end of the current frame, as in Unity.</summary>
+        public static void Destroy(Object obj)
+        {
+            Engine.Destroy(obj, false);
+        }
+
+        public static void DestroyImmediate(Object obj)
+        {
+            Engine.Destroy(obj, true);
+        }
+
+        /// <summary>There is one scene only, so this marks nothing.</summary>
+        public static void DontDestroyOnLoad(Object target)
+        {
+        }
+
+        public static T FindObjectOfType<T>() where T : Object
+        {
+            foreach (GameObject go in Engine.SceneObjects())
+            {
+                if (go.activeInHierarchy)
+                {
+                    foreach (Component comp in go.m_Components)
+                    {
+                        if (comp is T found && !comp.m_Destroyed)
+                        {
+                            return found;
+                        }
+                    }
+                }
+            }
+            return null;
+        }
+    }
+
+    public enum SendMessageOptions
+    {
+        RequireReceiver,
+        DontRequireReceiver
+    }
+}

@@ -1,0 +1,366 @@
+// Part of the Unity engine stand-in: Transform (parent/child hierarchy, local and world position,
+// rotation and scale), RectTransform and Space.
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum Space
+    {
+        World = 0,
+        Self = 1
+    }
+
+    public class Transform : Component, IEnumerable
+    {
+        internal Transform m_Parent;
+        internal List<Transform> m_Children = new List<Transform>();
+        private Vector3 m_LocalPosition = Vector3.zero;
+        private Quaternion m_LocalRotation = Quaternion.identity;
+        private Vector3 m_LocalScale = Vector3.one;
+
+        internal Transform()
+        {
+        }
+
+        public Vector3 localPosition
+        {
+            get { return m_LocalPosition; }
+            set { m_LocalPosition = value; }
+        }
+
+        public Quaternion localRotation
+        {
+            get { return m_LocalRotation; }
+            set { m_LocalRotation = value; }
+        }
+
+        public Vector3 localScale
+        {
+            get { return m_LocalScale; }
+            set { m_LocalScale = value; }
+        }
+
+        public Vector3 localEulerAngles
+        {
+            get { return m_LocalRotation.eulerAngles; }
+            set { m_LocalRotation = Quaternion.Euler(value); }
+        }
+
+        public Vector3 position
+        {
+            get { return m_Parent == null ? m_LocalPosition : m_Parent.TransformPoint(m_LocalPosition); }
+            set { m_LocalPosition = m_Parent == null ? value : m_Parent.InverseTransformPoint(value); }
+        }
+
+        public Quaternion rotation
+        {
+            get { return m_Parent == null ? m_LocalRotation : m_Parent.rotation * m_LocalRotation; }
+            set { m_LocalRotation = m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
+        }
+
+        public Vector3 eulerAngles
+        {
+            get { return rotation.eulerAngles; }
+            set { rotation = Quaternion.Euler(value); }
+        }
+
+        public Vector3 lossyScale
+        {
+            get { return m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale); }
+        }
+
+        public Vector3 forward
+        {
+            get { return rotation * Vector3.forward; }
+            set { rotation = Quaternion.LookRotation(value); }
+        }
+
+        public Vector3 right
+        {
+            get { return rotation * Vector3.right; }
+        }
+
+        public Vector3 up
+        {
+            get { return rotation * Vector3.up; }
+        }
+
+        public Transform parent
+        {
+            get { return m_Parent; }
+            set { SetParent(value, true); }
+        }
+
+        public Transform root
+        {
+            get { return m_Parent == null ? this : m_Parent.root; }
+        }
+
+        public int childCount
+        {
+            get { return m_Children.Count; }
+        }
+
+        public Transform GetChild(int index)
+        {
+            return m_Children[index];
+        }
+
+        public int GetSiblingIndex()
+        {
+            return m_Parent == null ? 0 : m_Parent.m_Children.IndexOf(this);
+        }
+
+        public void SetAsLastSibling()
+        {
+            if (m_Parent != null)
+            {
+                m_Parent.m_Children.Remove(this);
+                m_Parent.m_Children.Add(this);
+            }
+        }
+
+        public void SetParent(Transform parent)
+        {
+            SetParent(parent, true);
+        }
+
+        public void SetParent(Transform parent, bool worldPositionStays)
+        {
+            if (ReferenceEquals(parent, m_Parent))
+            {
+                return;
+            }
+            for (Transform t = parent; t != null; t = t.m_Parent)
+            {
+                if (ReferenceEquals(t, this))
+                {
+                    Debug.LogError("Cannot make a transform its own ancestor");
+                    return;
+                }
+            }
+            Vector3 pos = position;
+            Quaternion rot = rotation;
+            Vector3 scale = lossyScale;
+            if (m_Parent != null)
+            {
+                m_Parent.m_Children.Remove(this);
+            }
+            m_Parent = parent;
+            if (parent != null)
+            {
+                parent.m_Children.Add(this);
+            }
+            if (worldPositionStays)
+            {
+                position = pos;
+                rotation = rot;
+                Vector3 parentScale = parent == null ? Vector3.one : parent.lossyScale;
+                m_LocalScale = new Vector3(Div(scale.x, parentScale.x), Div(scale.y, parentScale.y), Div(scale.z, parentScale.z));
+            }
+            Engine.RefreshTree(m_GameObject);
+        }
+
+        public void DetachChildren()
+        {
+            foreach (Transform child in m_Children.ToArray())
+            {
+                child.SetParent(null, true);
+            }
+        }
+
+        /// <summary>A child by name, or a path "a/b/c" through children; inactive ones included.</summary>
+        public Transform Find(string n)
+        {
+            Transform current = this;
+            foreach (string part in n.Split('/'))
+            {
+                Transform next = null;
+                foreach (Transform child in current.m_Children)
+                {
+                    if (child.name == part)
+                    {
+                        next = child;
+                        break;
+                    }
+                }
+                if (next == null)
+                {
+                    return null;
+                }
+                current = next;
+            }
+            return current;
+        }
+
+        public Transform FindChild(string n)
+        {
+            return Find(n);
+        }
+
+        public bool IsChildOf(Transform parent)
+        {
+            for (Transform t = this; t != null; t = t.m_Parent)
+            {
+                if (ReferenceEquals(t, parent))
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        public void SetPositionAndRotation(Vector3 position, Quaternion rotation)
+        {
+            this.position = position;
+            this.rotation = rotation;
+        }
+
+        public void Rotate(float xAngle, float yAngle, float zAngle)
+        {
+            Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self);
+        }
+
+        public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo)
+        {
+            Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo);
+        }
+
+        public void Rotate(Vector3 eulers)
+        {
+            Rotate(eulers, Space.Self);
+        }
+
+        public void Rotate(Vector3 eulers, Space relativeTo)
+        {
+            Quaternion q = Quaternion.Euler(eulers);
+            if (relativeTo == Space.Self)
+            {
+                m_LocalRotation = m_LocalRotation * q;
+            }
+            else
+            {
+                rotation = q * rotation;
+            }
+        }
+
+        public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self)
+        {
+            Quaternion q = Quaternion.AngleAxis(angle, axis);
+            if (relativeTo == Space.Self)
+            {
+                m_LocalRotation = m_LocalRotation * q;
+            }
+            else
+            {
+                rotation = q * rotation;
+            }
+        }
+
+        public void Translate(Vector3 translation)
+        {
+            Translate(translation, Space.Self);
+        }
+
+        public void Translate(Vector3 translation, Space relativeTo)
+        {
+            position = position + (relativeTo == Space.Self ? TransformDirection(translation) : translation);
+        }
+
+        public void Translate(float x, float y, float z, Space relativeTo = Space.Self)
+        {
+            Translate(new Vector3(x, y, z), relativeTo);
+        }
+
+        public void LookAt(Transform target)
+        {
+            LookAt(target.position);
+        }
+
+        public void LookAt(Vector3 worldPosition)
+        {
+            Vector3 dir = worldPosition - position;
+            if (dir.sqrMagnitude > 0f)
+            {
+                rotation = Quaternion.LookRotation(dir);
+            }
+        }
+
+        public Vector3 TransformPoint(Vector3 p)
+        {
+            Vector3 local = m_LocalPosition + m_LocalRotation * Vector3.Scale(m_LocalScale, p);
+            return m_Parent == null ? local : m_Parent.TransformPoint(local);
+        }
+
+        public Vector3 InverseTransformPoint(Vector3 p)
+        {
+            Vector3 inParent = m_Parent == null ? p : m_Parent.InverseTransformPoint(p);
+            Vector3 v = Quaternion.Inverse(m_LocalRotation) * (inParent - m_LocalPosition);
+            return new Vector3(Div(v.x, m_LocalScale.x), Div(v.y, m_LocalScale.y), Div(v.z, m_LocalScale.z));
+        }
+
+        public Vector3 TransformDirection(Vector3 direction)
+        {
+            return rotation * direction;
+        }
+
+        public Vector3 InverseTransformDirection(Vector3 direction)
+        {
+            return Quaternion.Inverse(rotation) * direction;
+        }
+
+        public IEnumerator GetEnumerator()
+        {
+            return m_Children.ToArray().GetEnumerator();
+        }
+
+        internal void CopyLocalFrom(Transform other)
+        {
+            m_LocalPosition = other.m_LocalPosition;
+            m_LocalRotation = other.m_LocalRotation;
+            m_LocalScale = other.m_LocalScale;
+        }
+
+        /// <summary>Puts another transform (a RectTransform) in this one's place on its object.</summary>
+        internal void ReplaceWith(Transform other)
+        {
+            GameObject go = m_GameObject;
+            other.m_GameObject = go;
+            other.CopyLocalFrom(this);
+            other.m_Parent = m_Parent;
+            other.m_Children = m_Children;
+            foreach (Transform child in m_Children)
+            {
+                child.m_Parent = other;
+            }
+            if (m_Parent != null)
+            {
+                m_Parent.m_Children[m_Parent.m_Children.IndexOf(this)] = other;
+            }
+            go.m_Components[go.m_Components.IndexOf(this)] = other;
+            go.m_Transform = other;
+            m_Children = new List<Transform>();
+            m_Parent = null;
+            m_Destroyed = true;
+        }
+
+        private static float Div(float a, float b)
+        {
+            return b == 0f ? 0f : a / b;
+        }
+    }
+
+    public class RectTransform : Transform
+    {
+        public Vector2 anchoredPosition;
+        public Vector2 sizeDelta;
+        public Vector2 anchorMin;
+        public Vector2 anchorMax;
+        public Vector2 pivot = new Vector2(0.5f, 0.5f);
+
+        internal RectTransform()
+        {
+        }
+    }
+}

@@ -1,0 +1,211 @@
+// Part of the Unity engine stand-in: WWW, a real HTTP request run in the background. A coroutine
+// that yields it resumes once it is done. When the GAME_SERVER environment variable is set (e.g.
+// http://127.0.0.1:8080), its scheme, host and port replace those of every URL sent; the path and
+// query are kept.
+using System;
+using System.Collections.Generic;
+using System.Net.Http;
+using System.Text;
+using System.Threading.Tasks;
+
+namespace UnityEngine
+{
+    public class WWW : CustomYieldInstruction, IDisposable
+    {
+        private static readonly HttpClient s_Client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
+
+        private readonly string m_Url;
+        private volatile bool m_Done;
+        private string m_Error;
+        private byte[] m_Bytes = new byte[0];
+        private readonly Dictionary<string, string> m_ResponseHeaders = new Dictionary<string, string>();
+
+        public WWW(string url) : this(url, null, null)
+        {
+        }
+
+        public WWW(string url, byte[] postData) : this(url, postData, null)
+        {
+        }
+
+        /// <summary>POST when there is post data, else GET.</summary>
+        public WWW(string url, byte[] postData, Dictionary<string, string> headers)
+        {
+            m_Url = url;
+            string target;
+            try
+            {
+                target = Redirect(url);
+            }
+            catch (UriFormatException)
+            {
+                m_Error = "Malformed URL: " + url;
+                m_Done = true;
+                return;
+            }
+            HttpRequestMessage request = new HttpRequestMessage(postData != null ? HttpMethod.Post : HttpMethod.Get, target);
+            if (postData != null)
+            {
+                request.Content = new ByteArrayContent(postData);
+                request.Content.Headers.TryAddWithoutValidation("Content-Type", "application/x-www-form-urlencoded");
+            }
+            if (headers != null)
+            {
+                foreach (KeyValuePair<string, string> header in headers)
+                {
+                    if (request.Content != null && header.Key.StartsWith("Content-", StringComparison.OrdinalIgnoreCase))
+                    {
+                        request.Content.Headers.Remove(header.Key);
+                        request.Content.Headers.TryAddWithoutValidation(header.Key, header.Value);
+                    }
+                    else
+                    {
+                        request.Headers.TryAddWithoutValidation(header.Key, header.Value);
+                    }
+                }
+            }
+            Task.Run(() => Send(request));
+        }
+
+        /// <summary>The URL with GAME_SERVER's scheme, host and port when that is set.</summary>
+        internal static string Redirect(string url)
+        {
+            Uri uri = new Uri(url, UriKind.Absolute);
+            string server = Environment.GetEnvironmentVariable("GAME_SERVER");
+            if (string.IsNullOrEmpty(server))
+            {
+                return uri.AbsoluteUri;
+            }
+            Uri target = new Uri(server, UriKind.Absolute);
+            return target.Scheme + "://" + target.Authority + uri.PathAndQuery;
+        }
+
+        private async Task Send(HttpRequestMessage request)
+        {
+            try
+            {
+                using (HttpResponseMessage response = await s_Client.SendAsync(request))
+                {
+                    byte[] body = await response.Content.ReadAsByteArrayAsync();
+                    lock (m_ResponseHeaders)
+                    {
+                        m_ResponseHeaders["STATUS"] = "HTTP/1.1 " + (int)response.StatusCode + " " + response.ReasonPhrase;
+                        foreach (KeyValuePair<string, IEnumerable<string>> h in response.Headers)
+                        {
+                            m_ResponseHeaders[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
+                        }
+                        foreach (KeyValuePair<string, IEnumerable<string>> h in response.Content.Headers)
+                        {
+                            m_ResponseHeaders[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
+                        }
+                    }
+                    m_Bytes = body;
+                    if (!response.IsSuccessStatusCode)
+                    {
+                        m_Error = (int)response.StatusCode + " " + response.ReasonPhrase;
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                m_Error = ex.GetBaseException().Message;
+            }
+            finally
+            {
+                request.Dispose();
+                m_Done = true;
+            }
+        }
+
+        public string url
+        {
+            get { return m_Url; }
+        }
+
+        public bool isDone
+        {
+            get { return m_Done; }
+        }
+
+        public override bool keepWaiting
+        {
+            get { return !m_Done; }
+        }
+
+        public float progress
+        {
+            get { return m_Done ? 1f : 0f; }
+        }
+
+        /// <summary>Null when the request succeeded.</summary>
+        public string error
+        {
+            get { return m_Done ? m_Error : null; }
+        }
+
+        public byte[] bytes
+        {
+            get { return m_Done ? m_Bytes : new byte[0]; }
+        }
+
+        public string text
+        {
+            get
+            {
+                if (!m_Done)
+                {
+                    return string.Empty;
+                }
+                string s = Encoding.UTF8.GetString(m_Bytes);
+                return s.Length > 0 && s[0] == '\uFEFF' ? s.Substring(1) : s;
+            }
+        }
+
+        public Dictionary<string, string> responseHeaders
+        {
+            get
+            {
+                lock (m_ResponseHeaders)
+                {
+                    return new Dictionary<string, string>(m_ResponseHeaders);
+                }
+            }
+        }
+
+        public void Dispose()
+        {
+        }
+
+        /// <summary>Like Unity: UTF-8, space as '+', other reserved and non-ASCII bytes as lower-case %xx.</summary>
+        public static string EscapeURL(string s)
+        {
+            if (s == null)
+            {
+                return null;
+            }
+            const string forbidden = "@&;:<>=?\"'/\\!#%+$,{}|^[]`";
+            StringBuilder sb = new StringBuilder();
+            foreach (byte b in Encoding.UTF8.GetBytes(s))
+            {
+                if (b == ' ')
+                {
+                    sb.Append('+');
+                }
+                else if (b < 32 || b > 126 || forbidden.IndexOf((char)b) >= 0)
+                {
+                    sb.Append('%').Append(b.ToString("x2"));
+                }
+                else
+                {
+                    sb.Append((char)b);
+                }
+            }
+            return sb.ToString();
+        }
+
+        public static string UnEscapeURL(string s)
+        {
+            return s == null ? null : Uri.UnescapeDataString(s.Replace('+', ' '));
+        }
+    }
+}
