@@ -6,7 +6,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public class AndroidJavaObject : IDisposable
+    public class AndroidJavaObject
     {
         /// <summary>Every logged call, in order ("new class(args)" for constructions).</summary>
         public static List<string> Calls = new List<string>();
@@ -17,12 +17,6 @@ namespace UnityEngine
         {
             m_ClassName = className;
             Record("new " + className + "(" + Format(args) + ")");
-        }
-
-        /// <summary>A reference to a Java class or object that is not constructed here (not logged).</summary>
-        internal AndroidJavaObject(string className, bool constructed)
-        {
-            m_ClassName = className;
         }
 
         private static string Format(object[] args)
@@ -48,42 +42,6 @@ namespace UnityEngine
             Record(m_ClassName + "." + methodName + "(" + Format(args) + ")");
         }
 
-        public ReturnType Call<ReturnType>(string methodName, params object[] args)
-        {
-            Record(m_ClassName + "." + methodName + "(" + Format(args) + ")");
-            return default(ReturnType);
-        }
-
-        public void CallStatic(string methodName, params object[] args)
-        {
-            Record(m_ClassName + "." + methodName + "(" + Format(args) + ")");
-        }
-
-        public ReturnType CallStatic<ReturnType>(string methodName, params object[] args)
-        {
-            Record(m_ClassName + "." + methodName + "(" + Format(args) + ")");
-            return default(ReturnType);
-        }
-
-        /// <summary>A field read: an object field gives a bridge object named class.field.</summary>
-        public FieldType GetStatic<FieldType>(string fieldName)
-        {
-            if (typeof(FieldType) == typeof(AndroidJavaObject))
-            {
-                return (FieldType)(object)new AndroidJavaObject(m_ClassName + "." + fieldName, false);
-            }
-            return default(FieldType);
-        }
-
-        public void Dispose()
-        {
-        }
     }
 
-    public class AndroidJavaClass : AndroidJavaObject
-    {
-        public AndroidJavaClass(string className) : base(className, false)
-        {
-        }
-    }
 }

@@ -71,26 +71,14 @@ namespace UnityEngine
 
     public static class Time
     {
-        private static readonly System.Diagnostics.Stopwatch s_Clock = System.Diagnostics.Stopwatch.StartNew();
 
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
-        public static float unscaledTime { get; private set; }
         public static int frameCount { get; private set; }
-        public static float timeScale { get; set; } = 1f;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
-
-        public static float realtimeSinceStartup
-        {
-            get { return (float)s_Clock.Elapsed.TotalSeconds; }
-        }
 
         internal static void Advance(float dt)
         {
-            unscaledDeltaTime = dt;
-            unscaledTime += dt;
-            deltaTime = dt * timeScale;
+            deltaTime = dt;
             time += deltaTime;
             frameCount++;
         }
@@ -98,11 +86,8 @@ namespace UnityEngine
         internal static void Reset()
         {
             deltaTime = 0f;
-            unscaledDeltaTime = 0f;
             time = 0f;
-            unscaledTime = 0f;
             frameCount = 0;
-            timeScale = 1f;
         }
     }
 
@@ -528,7 +513,7 @@ namespace UnityEngine
         /// A copy of the original's whole object (hierarchy and components, fields copied member by
         /// member with references into the copied hierarchy re-pointed), put in the scene.
         /// </summary>
-        internal static Object Instantiate(Object original, Transform parent, bool placed, Vector3 position, Quaternion rotation)
+        internal static Object Instantiate(Object original)
         {
             if (!Object.IsAlive(original))
             {
@@ -542,21 +527,9 @@ namespace UnityEngine
             Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
             GameObject copy = CopyTree(source, map);
             copy.name = source.name + "(Clone)";
-            if (parent != null)
-            {
-                copy.m_Transform.m_Parent = parent;
-                parent.m_Children.Add(copy.m_Transform);
-            }
-            if (placed)
-            {
-                copy.m_Transform.position = position;
-                copy.m_Transform.rotation = rotation;
-            }
-            else if (parent == null)
-            {
-                copy.m_Transform.position = source.m_Transform.position;
-                copy.m_Transform.rotation = source.m_Transform.rotation;
-            }
+            // A root copy, placed where the original is in the world.
+            copy.m_Transform.position = source.m_Transform.position;
+            copy.m_Transform.rotation = source.m_Transform.rotation;
             foreach (KeyValuePair<Object, Object> pair in map)
             {
                 if (pair.Value is Component comp && !(comp is Transform))

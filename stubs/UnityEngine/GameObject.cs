@@ -24,14 +24,6 @@ namespace UnityEngine
         {
         }
 
-        public GameObject(string name, params Type[] components) : this(true, name)
-        {
-            foreach (Type type in components)
-            {
-                AddComponent(type);
-            }
-        }
-
         internal GameObject(bool inScene, string name)
         {
             this.name = name;
@@ -67,8 +59,6 @@ namespace UnityEngine
                 return m_ActiveSelf && (m_Transform.m_Parent == null || m_Transform.m_Parent.m_GameObject.activeInHierarchy);
             }
         }
-
-        public bool isStatic { get; set; }
 
         public void SetActive(bool value)
         {
@@ -129,13 +119,6 @@ namespace UnityEngine
             return null;
         }
 
-        public T[] GetComponents<T>()
-        {
-            List<T> result = new List<T>();
-            CollectComponents(result);
-            return result.ToArray();
-        }
-
         public T GetComponentInChildren<T>()
         {
             return GetComponentInChildren<T>(false);
@@ -158,22 +141,6 @@ namespace UnityEngine
             List<T> result = new List<T>();
             CollectInChildren(result, includeInactive);
             return result.ToArray();
-        }
-
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = m_Transform; t != null; t = t.m_Parent)
-            {
-                if (t.m_GameObject.activeInHierarchy)
-                {
-                    T found = t.m_GameObject.GetComponent<T>();
-                    if (found != null)
-                    {
-                        return found;
-                    }
-                }
-            }
-            return default(T);
         }
 
         private void CollectComponents<T>(List<T> result)
@@ -200,12 +167,6 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Calls the named method (private ones too) on every MonoBehaviour of this object.</summary>
-        public void SendMessage(string methodName)
-        {
-            SendMessage(methodName, null);
-        }
-
         public void SendMessage(string methodName, object value)
         {
             foreach (Component comp in m_Components.ToArray())
@@ -215,11 +176,6 @@ namespace UnityEngine
                     Engine.Message(behaviour, methodName, value, true);
                 }
             }
-        }
-
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
-        {
-            SendMessage(methodName, value);
         }
 
         /// <summary>The first active scene object of that name; a path "a/b" goes down from a (with a leading '/', a root).</summary>
@@ -245,34 +201,5 @@ namespace UnityEngine
             return null;
         }
 
-        public static GameObject FindWithTag(string tag)
-        {
-            foreach (GameObject go in Engine.SceneObjects())
-            {
-                if (go.tag == tag && go.activeInHierarchy)
-                {
-                    return go;
-                }
-            }
-            return null;
-        }
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            return FindWithTag(tag);
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            List<GameObject> result = new List<GameObject>();
-            foreach (GameObject go in Engine.SceneObjects())
-            {
-                if (go.tag == tag && go.activeInHierarchy)
-                {
-                    result.Add(go);
-                }
-            }
-            return result.ToArray();
-        }
     }
 }

@@ -17,11 +17,6 @@ namespace UnityEngine
             set { m_Name = value; }
         }
 
-        public int GetInstanceID()
-        {
-            return m_InstanceId;
-        }
-
         public override string ToString()
         {
             return name + " (" + GetType().FullName + ")";
@@ -65,27 +60,7 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object
         {
-            return (T)Engine.Instantiate(original, null, false, Vector3.zero, Quaternion.identity);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            return (T)Engine.Instantiate(original, parent, false, Vector3.zero, Quaternion.identity);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            return (T)Engine.Instantiate(original, null, true, position, rotation);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)Engine.Instantiate(original, parent, true, position, rotation);
-        }
-
-        public static Object Instantiate(Object original)
-        {
-            return Engine.Instantiate(original, null, false, Vector3.zero, Quaternion.identity);
+            return (T)Engine.Instantiate(original);
         }
 
         /// <summary>Takes effect at the end of the current frame, as in Unity.</summary>
@@ -94,38 +69,11 @@ namespace UnityEngine
             Engine.Destroy(obj, false);
         }
 
-        public static void DestroyImmediate(Object obj)
-        {
-            Engine.Destroy(obj, true);
-        }
-
         /// <summary>There is one scene only, so this marks nothing.</summary>
         public static void DontDestroyOnLoad(Object target)
         {
         }
 
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            foreach (GameObject go in Engine.SceneObjects())
-            {
-                if (go.activeInHierarchy)
-                {
-                    foreach (Component comp in go.m_Components)
-                    {
-                        if (comp is T found && !comp.m_Destroyed)
-                        {
-                            return found;
-                        }
-                    }
-                }
-            }
-            return null;
-        }
     }
 
-    public enum SendMessageOptions
-    {
-        RequireReceiver,
-        DontRequireReceiver
-    }
 }

@@ -29,29 +29,9 @@ namespace UnityEngine
             Write(message == null ? "Null" : message.ToString());
         }
 
-        public static void Log(object message, Object context)
-        {
-            Log(message);
-        }
-
-        public static void LogFormat(string format, params object[] args)
-        {
-            Log(string.Format(format, args));
-        }
-
         public static void LogWarning(object message)
         {
             Write("Warning: " + message);
-        }
-
-        public static void LogWarning(object message, Object context)
-        {
-            LogWarning(message);
-        }
-
-        public static void LogWarningFormat(string format, params object[] args)
-        {
-            LogWarning(string.Format(format, args));
         }
 
         public static void LogError(object message)
@@ -59,54 +39,23 @@ namespace UnityEngine
             Write("Error: " + message);
         }
 
-        public static void LogError(object message, Object context)
-        {
-            LogError(message);
-        }
-
-        public static void LogErrorFormat(string format, params object[] args)
-        {
-            LogError(string.Format(format, args));
-        }
-
         public static void LogException(Exception exception)
         {
             Write("Exception: " + exception);
         }
 
-        public static void Assert(bool condition)
-        {
-            if (!condition)
-            {
-                LogError("Assertion failed");
-            }
-        }
     }
 
     public enum KeyCode
     {
         None = 0,
-        Backspace = 8,
-        Tab = 9,
-        Return = 13,
-        Escape = 27,
-        Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z
+        K = 107
     }
 
-    /// <summary>No keyboard, mouse or touch here: nothing is ever pressed.</summary>
+    /// <summary>No keyboard here: nothing is ever pressed.</summary>
     public static class Input
     {
         public static bool GetKeyDown(KeyCode key) { return false; }
-        public static bool GetKey(KeyCode key) { return false; }
-        public static bool GetKeyUp(KeyCode key) { return false; }
-        public static bool GetMouseButtonDown(int button) { return false; }
-        public static bool GetMouseButton(int button) { return false; }
-        public static bool GetMouseButtonUp(int button) { return false; }
-        public static bool anyKeyDown { get { return false; } }
-        public static Vector3 mousePosition { get { return Vector3.zero; } }
-        public static int touchCount { get { return 0; } }
     }
 
     public enum RuntimePlatform
@@ -135,12 +84,9 @@ namespace UnityEngine
     {
         public static bool isPlaying { get { return true; } }
         public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
         public static string version { get { return "1.0"; } }
         /// <summary>The store that installed the game; none here.</summary>
         public static string installerName { get { return string.Empty; } }
-        public static string dataPath { get { return AppContext.BaseDirectory; } }
-        public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
 
         /// <summary>GAME_DATA_DIR, else ./persistent; created when missing.</summary>
         public static string persistentDataPath
@@ -195,9 +141,6 @@ namespace UnityEngine
             }
         }
 
-        public static void Quit()
-        {
-        }
     }
 
     public static class SleepTimeout
@@ -212,7 +155,6 @@ namespace UnityEngine
         public static int width { get { return 1080; } }
         public static int height { get { return 1920; } }
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
-        public static float dpi { get { return 440f; } }
     }
 
     /// <summary>This machine's figures; no GPU is queried, so the graphics ones are fixed mid-range values.</summary>
@@ -245,13 +187,9 @@ namespace UnityEngine
             get { return ReadFirst("/sys/devices/virtual/dmi/id/product_name") ?? RuntimeInformation.OSDescription; }
         }
 
-        public static string deviceName { get { return Environment.MachineName; } }
-        public static string operatingSystem { get { return RuntimeInformation.OSDescription; } }
         public static int graphicsMemorySize { get { return 1024; } }
         public static int graphicsShaderLevel { get { return 50; } }
-        public static string graphicsDeviceName { get { return "Null Device"; } }
         public static int processorCount { get { return Environment.ProcessorCount; } }
-        public static string processorType { get { return RuntimeInformation.ProcessArchitecture.ToString(); } }
 
         /// <summary>In MHz, from /proc/cpuinfo or cpufreq; 0 when unknown.</summary>
         public static int processorFrequency
@@ -315,7 +253,6 @@ namespace UnityEngine
     {
         public string ipAddress;
         public string guid;
-        public int port;
     }
 
     public static class Network
@@ -347,7 +284,7 @@ namespace UnityEngine
                 }
                 byte[] hash = SHA1.HashData(Encoding.UTF8.GetBytes(SystemInfo.deviceUniqueIdentifier));
                 string guid = BitConverter.ToUInt64(hash, 0).ToString(CultureInfo.InvariantCulture);
-                return new NetworkPlayer { ipAddress = ip, guid = guid, port = 0 };
+                return new NetworkPlayer { ipAddress = ip, guid = guid };
             }
         }
     }
@@ -363,18 +300,6 @@ namespace UnityEngine
             s_Names[2] = "Ignore Raycast";
             s_Names[4] = "Water";
             s_Names[5] = "UI";
-        }
-
-        public int value;
-
-        public static implicit operator int(LayerMask mask)
-        {
-            return mask.value;
-        }
-
-        public static implicit operator LayerMask(int intVal)
-        {
-            return new LayerMask { value = intVal };
         }
 
         /// <summary>
@@ -405,23 +330,5 @@ namespace UnityEngine
             }
         }
 
-        public static string LayerToName(int layer)
-        {
-            return layer >= 0 && layer < 32 ? s_Names[layer] ?? string.Empty : string.Empty;
-        }
-
-        public static int GetMask(params string[] layerNames)
-        {
-            int mask = 0;
-            foreach (string n in layerNames)
-            {
-                int layer = NameToLayer(n);
-                if (layer >= 0)
-                {
-                    mask |= 1 << layer;
-                }
-            }
-            return mask;
-        }
     }
 }

@@ -4,17 +4,10 @@ namespace UnityEngine.UI
     public class Graphic : MonoBehaviour
     {
         public Color color = Color.white;
-        public Material material;
-
-        public RectTransform rectTransform
-        {
-            get { return (RectTransform)gameObject.AddComponent(typeof(RectTransform)); }
-        }
     }
 
     public class Image : Graphic
     {
         public Sprite sprite;
-        public float fillAmount = 1f;
     }
 }

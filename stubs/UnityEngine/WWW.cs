@@ -10,28 +10,17 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public class WWW : CustomYieldInstruction, IDisposable
+    public class WWW : CustomYieldInstruction
     {
         private static readonly HttpClient s_Client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
 
-        private readonly string m_Url;
         private volatile bool m_Done;
         private string m_Error;
         private byte[] m_Bytes = new byte[0];
-        private readonly Dictionary<string, string> m_ResponseHeaders = new Dictionary<string, string>();
-
-        public WWW(string url) : this(url, null, null)
-        {
-        }
-
-        public WWW(string url, byte[] postData) : this(url, postData, null)
-        {
-        }
 
         /// <summary>POST when there is post data, else GET.</summary>
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
-            m_Url = url;
             string target;
             try
             {
@@ -68,7 +57,7 @@ namespace UnityEngine
         }
 
         /// <summary>The URL with GAME_SERVER's scheme, host and port when that is set.</summary>
-        internal static string Redirect(string url)
+        private static string Redirect(string url)
         {
             Uri uri = new Uri(url, UriKind.Absolute);
             string server = Environment.GetEnvironmentVariable("GAME_SERVER");
@@ -87,18 +76,6 @@ namespace UnityEngine
                 using (HttpResponseMessage response = await s_Client.SendAsync(request))
                 {
                     byte[] body = await response.Content.ReadAsByteArrayAsync();
-                    lock (m_ResponseHeaders)
-                    {
-                        m_ResponseHeaders["STATUS"] = "HTTP/1.1 " + (int)response.StatusCode + " " + response.ReasonPhrase;
-                        foreach (KeyValuePair<string, IEnumerable<string>> h in response.Headers)
-                        {
-                            m_ResponseHeaders[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
-                        }
-                        foreach (KeyValuePair<string, IEnumerable<string>> h in response.Content.Headers)
-                        {
-                            m_ResponseHeaders[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
-                        }
-                    }
                     m_Bytes = body;
                     if (!response.IsSuccessStatusCode)
                     {
@@ -117,11 +94,6 @@ namespace UnityEngine
             }
         }
 
-        public string url
-        {
-            get { return m_Url; }
-        }
-
         public bool isDone
         {
             get { return m_Done; }
@@ -132,20 +104,10 @@ namespace UnityEngine
             get { return !m_Done; }
         }
 
-        public float progress
-        {
-            get { return m_Done ? 1f : 0f; }
-        }
-
         /// <summary>Null when the request succeeded.</summary>
         public string error
         {
             get { return m_Done ? m_Error : null; }
-        }
-
-        public byte[] bytes
-        {
-            get { return m_Done ? m_Bytes : new byte[0]; }
         }
 
         public string text
@@ -159,21 +121,6 @@ namespace UnityEngine
                 string s = Encoding.UTF8.GetString(m_Bytes);
                 return s.Length > 0 && s[0] == '\uFEFF' ? s.Substring(1) : s;
             }
-        }
-
-        public Dictionary<string, string> responseHeaders
-        {
-            get
-            {
-                lock (m_ResponseHeaders)
-                {
-                    return new Dictionary<string, string>(m_ResponseHeaders);
-                }
-            }
-        }
-
-        public void Dispose()
-        {
         }
 
         /// <summary>Like Unity: UTF-8, space as '+', other reserved and non-ASCII bytes as lower-case %xx.</summary>
@@ -203,9 +150,5 @@ namespace UnityEngine
             return sb.ToString();
         }
 
-        public static string UnEscapeURL(string s)
-        {
-            return s == null ? null : Uri.UnescapeDataString(s.Replace('+', ' '));
-        }
     }
 }
