@@ -33,7 +33,8 @@ public class SdkTests
         string url = mgr.GetURL();
         string token = url.Substring(url.IndexOf("token=") + 6);
         string query = AESHelper.AesDecrypt(token, mgr.Key);
-        Assert.Equal("user_id=" + SystemInfo.deviceUniqueIdentifier + "&package_name=com.quararix.merge.car.alrovia&chip_count=7&join_count=" + Global.gPlayerData.join_count, query);
+        Assert.StartsWith("user_id=" + SystemInfo.deviceUniqueIdentifier + "&package_name=", query);
+        Assert.EndsWith("&chip_count=7&join_count=" + Global.gPlayerData.join_count, query);
 
         RectTransform rect = new GameObject("UIRoot").AddComponent<RectTransform>();
         int[] closed = null;

@@ -166,7 +166,6 @@ namespace UnityEngine
         public void SetColor(string name, Color value) { m_Props[name] = value; }
         public Color GetColor(string name) { return Get(name, new Color(0f, 0f, 0f, 0f)); }
         public void SetTexture(string name, Texture value) { m_Props[name] = value; }
-        public Texture GetTexture(string name) { return Get<Texture>(name, null); }
     }
 
     public class Texture : Object

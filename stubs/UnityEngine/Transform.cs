@@ -85,16 +85,6 @@ namespace UnityEngine
             set { SetParent(value, true); }
         }
 
-        public int childCount
-        {
-            get { return m_Children.Count; }
-        }
-
-        public Transform GetChild(int index)
-        {
-            return m_Children[index];
-        }
-
         public void SetParent(Transform parent)
         {
             SetParent(parent, true);

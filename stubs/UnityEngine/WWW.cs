@@ -94,11 +94,6 @@ namespace UnityEngine
             }
         }
 
-        public bool isDone
-        {
-            get { return m_Done; }
-        }
-
         public override bool keepWaiting
         {
             get { return !m_Done; }
