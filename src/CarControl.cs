@@ -326,7 +326,7 @@ public class CarControl : MonoBehaviour
 
     bool CanDriftTo(Vector3 vTargetDir, CarState eDriftState)
     {
-        if (m_eState != CarState.Move && m_eState != CarState.DriftLeft && m_eState != CarState.DriftRight)
+        if (m_eState != CarState.Move && !isDrifting)
         {
             return false;
         }

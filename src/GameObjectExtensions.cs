@@ -19,11 +19,10 @@ public static class GameObjectExtensions
     }
 
     /// <summary>
-    /// Sets the layer of the object and of all its children.
+    /// Sets the layer of the object and of all its children (GetComponentsInChildren includes the object).
     /// </summary>
     public static void ChangeLayer(this GameObject obj, int layer)
     {
-        obj.layer = layer;
         foreach (Transform child in obj.GetComponentsInChildren<Transform>(true))
         {
             child.gameObject.layer = layer;

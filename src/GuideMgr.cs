@@ -1,10 +1,8 @@
 /// <summary>
-/// The new player guide: InitGuide sets the step it runs from.
+/// The new player guide: InitGuide is told the step it runs from (the guide's pages are not here).
 /// </summary>
 public class GuideMgr
 {
-    private GuideEnum m_CurGuideId = GuideEnum.Guide01;
-
     #region 单例
     private static GuideMgr g_Instance;
     public static GuideMgr Inst
@@ -22,7 +20,6 @@ public class GuideMgr
 
     public void InitGuide(GuideEnum guideId)
     {
-        m_CurGuideId = guideId;
         Debugger.Log("InitGuide {0}", guideId);
     }
 }

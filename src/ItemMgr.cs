@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using Game;
 
 /// <summary>
@@ -9,16 +8,12 @@ public class ItemMgr
     // 该类型(ShopItemEffectType)已购买的最高等级, 没有则为0
     public int GetBuyItemLevelByType(int type)
     {
-        int maxLevel = 0;
-        List<ShopItemDesc> descList = TableMgr.GetInstance().GetShopItemDescList();
-        for (int i = 0; i < descList.Count; i++)
+        int itemId = ShopMgr.GetInstance().GetBuyMaxLevelItemByType((ShopItemEffectType)type);
+        if (itemId == 0)
         {
-            if ((int)descList[i].effectType == type && descList[i].level > maxLevel && Global.gPlayerData.buyItemDic.ContainsKey(descList[i].id))
-            {
-                maxLevel = descList[i].level;
-            }
+            return 0;
         }
-        return maxLevel;
+        return TableMgr.GetInstance().GetShopItemDescList().Find((ShopItemDesc it) => { return it.id == itemId; }).level;
     }
 
     #region 单例

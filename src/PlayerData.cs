@@ -36,10 +36,6 @@ public class PlayerData
     public string sPlayerName;
     public string sPlayerID;
 
-    public PlayerData()
-    {
-    }
-
     /// <summary>
     /// Fills what a new player lacks; values read from the save are kept.
     /// </summary>

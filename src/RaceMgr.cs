@@ -46,11 +46,13 @@ public class RaceMgr : MonoBehaviour
     {
         Inst = this;
         gridBuffer = new GridMeshBuffer();
+        m_GroupCreator = new MapCreatorGroup();
+        m_EndlessCreator = new MapCreatorEndless();
     }
 
     void Update()
     {
-        if (IsPlaying && CurRaceMode != null)
+        if (IsPlaying)
         {
             CurRaceMode.MapCreator.Update();
         }
@@ -74,8 +76,6 @@ public class RaceMgr : MonoBehaviour
 
     private void StartMapLevel(int level, bool isAI)
     {
-        if (m_GroupCreator == null)
-            m_GroupCreator = new MapCreatorGroup();
         m_CurLevel = level;
         isAIMode = isAI;
         isEndless = false;
@@ -93,8 +93,6 @@ public class RaceMgr : MonoBehaviour
     /// </summary>
     public void StartEndless()
     {
-        if (m_EndlessCreator == null)
-            m_EndlessCreator = new MapCreatorEndless();
         isAIMode = false;
         isEndless = true;
         m_IsRenewed = false;

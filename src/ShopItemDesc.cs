@@ -4,5 +4,4 @@ public struct ShopItemDesc
     public int id;
     public int level;
     public ShopItemEffectType effectType;
-    public float value;
 }

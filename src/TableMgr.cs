@@ -177,7 +177,6 @@ namespace Game
                 desc.id = ToInt(cols[0]);
                 desc.level = ToInt(cols[1]);
                 desc.effectType = (ShopItemEffectType)ToInt(cols[2]);
-                desc.value = ToFloat(cols[3]);
                 m_ShopItemList.Add(desc);
             }
             Debugger.Log("TableMgr load config done");
@@ -223,7 +222,7 @@ namespace Game
             desc.Dis = ToFloat(cols[2]);
             desc.Type = ToInt(cols[3]);
             desc.szParam = cols[4];
-            int.TryParse(desc.szParam, NumberStyles.Integer, CultureInfo.InvariantCulture, out desc.Param);
+            desc.Param = Util.Str2Int(desc.szParam);
             desc.RelativePos = ToVector3(cols[5]);
             desc.RelativeAngle = ToVector3(cols[6]);
             desc.GridGroupID = ToInt(cols[7]);

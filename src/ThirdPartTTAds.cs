@@ -11,7 +11,6 @@ namespace Advertisements
         private const string cfg_ClassName = "com.quararix.ads.unitysdk.Unity2Android";
 
         private static ThirdPartTTAds g_Instance;
-        private AndroidJavaObject m_JClass;
 
         public static void Init(Transform trans)
         {
@@ -23,8 +22,7 @@ namespace Advertisements
             if (trans != null)
             {
                 g_Instance = trans.gameObject.AddMissingComponent<ThirdPartTTAds>();
-                g_Instance.m_JClass = new AndroidJavaObject(cfg_ClassName);
-                g_Instance.m_JClass.Call("InitTTAds");
+                new AndroidJavaObject(cfg_ClassName).Call("InitTTAds");
             }
         }
     }

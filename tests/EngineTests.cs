@@ -109,7 +109,7 @@ public class EngineTests
     {
         EngineLoop.Reset();
         Probe.Calls.Clear();
-        int port = 40000 + Environment.ProcessId % 20000;
+        int port = TestGame.FreePort();
         HttpListener listener = new HttpListener();
         listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
         listener.Start();
@@ -126,7 +126,7 @@ public class EngineTests
                 ctx.Response.Close();
             });
             Probe probe = new GameObject("http").AddComponent<Probe>();
-            WWW www = new WWW("http://192.0.2.1:81/game/login?v=1", Encoding.UTF8.GetBytes("body"), new Dictionary<string, string>());
+            WWW www = new WWW("http://game.example:81/game/login?v=1", Encoding.UTF8.GetBytes("body"), new Dictionary<string, string>());
             probe.StartCoroutine(probe.Post(www));
 
             for (int i = 0; i < 200 && !Probe.Calls.Contains("answer ok"); i++)

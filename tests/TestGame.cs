@@ -16,10 +16,20 @@ public static class TestGame
 
     static TestGame()
     {
-        int port = 20000 + Environment.ProcessId % 20000;
+        int port = FreePort();
         GameServer.Server.Start(port);
         ServerUrl = "http://127.0.0.1:" + port;
         Environment.SetEnvironmentVariable("GAME_SERVER", ServerUrl);
+    }
+
+    /// <summary>A port on this machine that nothing listens on now.</summary>
+    public static int FreePort()
+    {
+        System.Net.Sockets.TcpListener probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        return port;
     }
 
     public static string NewDataDir()

@@ -1,7 +1,6 @@
 // Stands in for the game's backend: answers option.do (by opType), enter.do and clear.do on
 // 127.0.0.1 with the JSON the game reads, from what each player sent, kept in memory.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;

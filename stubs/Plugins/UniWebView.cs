@@ -99,7 +99,7 @@ public class UniWebView : MonoBehaviour
         Scripts.Add(jsString);
         if (completionHandler != null)
         {
-            completionHandler(new UniWebViewNativeResultPayload("0", string.Empty));
+            completionHandler(new UniWebViewNativeResultPayload("0"));
         }
     }
 }

@@ -2,16 +2,9 @@
 public class UniWebViewNativeResultPayload
 {
     public string resultCode;
-    public string data;
 
-    public UniWebViewNativeResultPayload(string resultCode, string data)
+    public UniWebViewNativeResultPayload(string resultCode)
     {
         this.resultCode = resultCode;
-        this.data = data;
-    }
-
-    public override string ToString()
-    {
-        return "resultCode=" + resultCode + ",data=" + data;
     }
 }

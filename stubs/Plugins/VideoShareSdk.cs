@@ -7,12 +7,10 @@ using UnityEngine;
 
 public static class VideoShareSdk
 {
-    public static string Folder = Path.Combine(Path.GetTempPath(), "video-record");
-    public static bool IsRecording { get; private set; }
     /// <summary>Every file shared successfully, in order.</summary>
     public static List<string> SharedPaths = new List<string>();
 
-    private static float m_StartTime;
+    private static bool m_IsRecording;
 
     public static bool IsSupported()
     {
@@ -22,26 +20,26 @@ public static class VideoShareSdk
     /// <summary>False when a recording is already running.</summary>
     public static bool StartRecord()
     {
-        if (IsRecording)
+        if (m_IsRecording)
         {
             return false;
         }
-        IsRecording = true;
-        m_StartTime = Time.time;
+        m_IsRecording = true;
         return true;
     }
 
     /// <summary>The finished recording's file, or null when nothing was recording.</summary>
     public static string StopRecord()
     {
-        if (!IsRecording)
+        if (!m_IsRecording)
         {
             return null;
         }
-        IsRecording = false;
-        Directory.CreateDirectory(Folder);
-        string path = Path.Combine(Folder, "record-" + Guid.NewGuid().ToString("N") + ".mp4");
-        File.WriteAllText(path, "recorded " + (Time.time - m_StartTime) + " s");
+        m_IsRecording = false;
+        string folder = Path.Combine(Path.GetTempPath(), "video-record");
+        Directory.CreateDirectory(folder);
+        string path = Path.Combine(folder, "record-" + Guid.NewGuid().ToString("N") + ".mp4");
+        File.WriteAllText(path, "recorded");
         return path;
     }
 

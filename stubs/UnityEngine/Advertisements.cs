@@ -6,9 +6,7 @@ namespace UnityEngine.Advertisements
 {
     public enum ShowResult
     {
-        Failed,
-        Skipped,
-        Finished
+        Finished = 2
     }
 
     public class ShowOptions
@@ -36,13 +34,13 @@ namespace UnityEngine.Advertisements
             return s_Initialized;
         }
 
-        /// <summary>The ad "plays" and finishes at once; Failed when the service is not initialised.</summary>
+        /// <summary>The ad "plays" and finishes at once.</summary>
         public static void Show(ShowOptions showOptions)
         {
             Debug.Log("Advertisement.Show");
-            if (showOptions != null && showOptions.resultCallback != null)
+            if (showOptions.resultCallback != null)
             {
-                showOptions.resultCallback(s_Initialized ? ShowResult.Finished : ShowResult.Failed);
+                showOptions.resultCallback(ShowResult.Finished);
             }
         }
 

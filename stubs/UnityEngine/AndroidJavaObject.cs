@@ -21,19 +21,12 @@ namespace UnityEngine
 
         private static string Format(object[] args)
         {
-            if (args == null)
-            {
-                return string.Empty;
-            }
-            return string.Join(", ", args.Select(a => a == null ? "null" : a is AndroidJavaObject j ? j.m_ClassName : a is bool b ? (b ? "true" : "false") : Convert.ToString(a, System.Globalization.CultureInfo.InvariantCulture)));
+            return string.Join(", ", args.Select(a => a == null ? "null" : a is bool b ? (b ? "true" : "false") : Convert.ToString(a, System.Globalization.CultureInfo.InvariantCulture)));
         }
 
         private static void Record(string call)
         {
-            lock (Calls)
-            {
-                Calls.Add(call);
-            }
+            Calls.Add(call);
             Debug.Log("AndroidJavaObject: " + call);
         }
 
@@ -41,7 +34,5 @@ namespace UnityEngine
         {
             Record(m_ClassName + "." + methodName + "(" + Format(args) + ")");
         }
-
     }
-
 }

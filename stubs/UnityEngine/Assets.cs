@@ -5,7 +5,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Text;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -13,61 +13,38 @@ namespace UnityEngine
     {
         private static readonly Dictionary<(string, Type), Object> s_Placeholders = new Dictionary<(string, Type), Object>();
 
-        public static T Load<T>(string path) where T : Object
-        {
-            return Load(path, typeof(T)) as T;
-        }
-
         /// <summary>
         /// A TextAsset from Resources/&lt;path&gt;.* beside the running assembly (null when there is no
         /// such file); for art a blank placeholder named after the path's last part, the same one for
         /// the same path. A placeholder GameObject is a prefab (not in the scene) with a MeshFilter
         /// and a MeshRenderer with a blank Material.
         /// </summary>
-        private static Object Load(string path, Type type)
+        public static T Load<T>(string path) where T : Object
         {
-            if (type == typeof(TextAsset) || type == typeof(Object))
+            if (typeof(T) == typeof(TextAsset))
             {
-                TextAsset text = LoadText(path);
-                if (text != null || type == typeof(TextAsset))
-                {
-                    return text;
-                }
-                type = typeof(GameObject);
+                return LoadText(path) as T;
             }
-            lock (s_Placeholders)
+            if (s_Placeholders.TryGetValue((path, typeof(T)), out Object cached))
             {
-                if (s_Placeholders.TryGetValue((path, type), out Object cached) && Object.IsAlive(cached))
-                {
-                    return cached;
-                }
-                string last = path.Substring(path.LastIndexOf('/') + 1);
-                Object asset = MakePlaceholder(last, type);
-                s_Placeholders[(path, type)] = asset;
-                return asset;
+                return (T)cached;
             }
-        }
-
-        private static Object MakePlaceholder(string name, Type type)
-        {
-            if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+            string last = path.Substring(path.LastIndexOf('/') + 1);
+            Object asset;
+            if (typeof(T) == typeof(GameObject))
             {
-                GameObject go = new GameObject(false, name);
+                GameObject go = new GameObject(false, last);
                 go.AddComponent<MeshFilter>();
                 go.AddComponent<MeshRenderer>();
-                if (type == typeof(GameObject))
-                {
-                    return go;
-                }
-                return go.GetComponent(type) ?? (type.IsAbstract ? null : go.AddComponent(type));
+                asset = go;
             }
-            if (type.IsAbstract || type.GetConstructor(Type.EmptyTypes) == null)
+            else
             {
-                return null;
+                asset = (Object)Activator.CreateInstance(typeof(T));
+                asset.name = last;
             }
-            Object asset = (Object)Activator.CreateInstance(type);
-            asset.name = name;
-            return asset;
+            s_Placeholders[(path, typeof(T))] = asset;
+            return (T)asset;
         }
 
         private static TextAsset LoadText(string path)
@@ -79,55 +56,25 @@ namespace UnityEngine
             {
                 return null;
             }
-            string[] found = Directory.GetFiles(dir, file + ".*");
-            Array.Sort(found, StringComparer.Ordinal);
-            foreach (string candidate in found)
-            {
-                if (Path.GetFileNameWithoutExtension(candidate) == file && !candidate.EndsWith(".meta"))
-                {
-                    return new TextAsset(File.ReadAllBytes(candidate)) { name = file };
-                }
-            }
-            return null;
+            string found = Directory.GetFiles(dir, file + ".*").Where(f => Path.GetFileNameWithoutExtension(f) == file).OrderBy(f => f, StringComparer.Ordinal).FirstOrDefault();
+            return found == null ? null : new TextAsset(File.ReadAllText(found)) { name = file };
         }
 
         internal static void ClearCache()
         {
-            lock (s_Placeholders)
-            {
-                s_Placeholders.Clear();
-            }
+            s_Placeholders.Clear();
         }
     }
 
+    /// <summary>A text file read as UTF-8, a leading byte order mark dropped.</summary>
     public class TextAsset : Object
     {
-        private readonly byte[] m_Bytes;
-
-        internal TextAsset(byte[] bytes)
+        internal TextAsset(string text)
         {
-            m_Bytes = bytes;
+            this.text = text;
         }
 
-        public byte[] bytes
-        {
-            get { return m_Bytes; }
-        }
-
-        /// <summary>UTF-8, a leading byte order mark dropped.</summary>
-        public string text
-        {
-            get
-            {
-                string s = Encoding.UTF8.GetString(m_Bytes);
-                return s.Length > 0 && s[0] == '\uFEFF' ? s.Substring(1) : s;
-            }
-        }
-
-        public override string ToString()
-        {
-            return text;
-        }
+        public string text { get; }
     }
 
     /// <summary>Keeps whatever is set on it so callers can read it back.</summary>
@@ -140,7 +87,7 @@ namespace UnityEngine
             m_Props["_Color"] = Color.white;
         }
 
-        public Material(Material source)
+        internal Material(Material source)
         {
             m_Props = new Dictionary<string, object>(source.m_Props);
             mainTextureOffset = source.mainTextureOffset;
@@ -148,23 +95,12 @@ namespace UnityEngine
             name = source.name;
         }
 
-        public Color color
-        {
-            get { return GetColor("_Color"); }
-            set { SetColor("_Color", value); }
-        }
-
         public Vector2 mainTextureOffset { get; set; } = new Vector2(0f, 0f);
 
         public Vector2 mainTextureScale { get; set; } = new Vector2(1f, 1f);
 
-        private T Get<T>(string key, T fallback)
-        {
-            return m_Props.TryGetValue(key, out object value) && value is T t ? t : fallback;
-        }
-
         public void SetColor(string name, Color value) { m_Props[name] = value; }
-        public Color GetColor(string name) { return Get(name, new Color(0f, 0f, 0f, 0f)); }
+        public Color GetColor(string name) { return m_Props.TryGetValue(name, out object value) && value is Color c ? c : default(Color); }
         public void SetTexture(string name, Texture value) { m_Props[name] = value; }
     }
 
@@ -213,7 +149,6 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool isTrigger;
-        public bool enabled = true;
     }
 
     public class BoxCollider : Collider
@@ -234,31 +169,17 @@ namespace UnityEngine
         {
             get { return m_GameObject; }
         }
-
     }
 
-    /// <summary>Plays nothing; only its state is kept.</summary>
+    /// <summary>Plays nothing.</summary>
     public class ParticleSystem : Component
     {
-        private bool m_Playing;
-
-        public bool isPlaying { get { return m_Playing; } }
-
-        /// <summary>With the particle systems below it, as in Unity.</summary>
         public void Play()
         {
-            foreach (ParticleSystem ps in GetComponentsInChildren<ParticleSystem>(true))
-            {
-                ps.m_Playing = true;
-            }
         }
 
         public void Stop()
         {
-            foreach (ParticleSystem ps in GetComponentsInChildren<ParticleSystem>(true))
-            {
-                ps.m_Playing = false;
-            }
         }
 
         public void Clear()

@@ -1,7 +1,5 @@
-// Part of the Unity engine stand-in: Component, Behaviour (enabled) and MonoBehaviour (coroutines).
-using System;
+// Part of the Unity engine stand-in: Component, Behaviour and MonoBehaviour (coroutines).
 using System.Collections;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -21,19 +19,13 @@ namespace UnityEngine
 
         public override string name
         {
-            get { return m_GameObject != null ? m_GameObject.name : base.name; }
-            set { if (m_GameObject != null) { m_GameObject.name = value; } else { base.name = value; } }
+            get { return m_GameObject.name; }
+            set { m_GameObject.name = value; }
         }
 
         public string tag
         {
             get { return m_GameObject.tag; }
-            set { m_GameObject.tag = value; }
-        }
-
-        public bool CompareTag(string tag)
-        {
-            return m_GameObject.tag == tag;
         }
 
         public T GetComponent<T>()
@@ -43,12 +35,7 @@ namespace UnityEngine
 
         public T GetComponentInChildren<T>()
         {
-            return m_GameObject.GetComponentInChildren<T>(false);
-        }
-
-        public T GetComponentInChildren<T>(bool includeInactive)
-        {
-            return m_GameObject.GetComponentInChildren<T>(includeInactive);
+            return m_GameObject.GetComponentInChildren<T>();
         }
 
         public T[] GetComponentsInChildren<T>()
@@ -69,29 +56,12 @@ namespace UnityEngine
 
     public class Behaviour : Component
     {
-        private bool m_Enabled = true;
-
-        public bool enabled
-        {
-            get { return m_Enabled; }
-            set
-            {
-                if (m_Enabled == value)
-                {
-                    return;
-                }
-                m_Enabled = value;
-                Engine.RefreshComponent(this);
-            }
-        }
-
     }
 
     public class MonoBehaviour : Behaviour
     {
         internal bool m_Awoken;
         internal bool m_Started;
-        internal bool m_OnEnableCalled;
 
         /// <summary>Runs the routine up to its first yield now, then on later frames (after Update).</summary>
         public Coroutine StartCoroutine(IEnumerator routine)
@@ -110,6 +80,5 @@ namespace UnityEngine
             co.Step();
             return co;
         }
-
     }
 }

@@ -11,38 +11,36 @@ namespace UnityEngine
     public static class EngineLoop
     {
         /// <summary>
-        /// One frame: Time advances; pending Awake/Start; Update on active enabled behaviours;
-        /// coroutine steps; LateUpdate; deferred Destroy.
+        /// One frame: Time advances; pending Start; Update on active behaviours; coroutine steps;
+        /// LateUpdate; deferred Destroy.
         /// </summary>
         public static void Frame(float deltaTime)
         {
             Time.Advance(deltaTime);
-            Engine.SweepActivation();
             List<MonoBehaviour> behaviours = Engine.LiveBehaviours();
             foreach (MonoBehaviour mb in behaviours)
             {
                 if (Engine.Runs(mb) && !mb.m_Started)
                 {
                     mb.m_Started = true;
-                    Engine.Message(mb, "Start", null, false);
+                    Engine.Message(mb, "Start");
                 }
             }
-            foreach (MonoBehaviour mb in behaviours)
-            {
-                if (Engine.Runs(mb) && mb.m_Started)
-                {
-                    Engine.Message(mb, "Update", null, false);
-                }
-            }
+            SendToStarted(behaviours, "Update");
             Engine.StepCoroutines();
+            SendToStarted(behaviours, "LateUpdate");
+            Engine.FlushDestroys();
+        }
+
+        private static void SendToStarted(List<MonoBehaviour> behaviours, string message)
+        {
             foreach (MonoBehaviour mb in behaviours)
             {
                 if (Engine.Runs(mb) && mb.m_Started)
                 {
-                    Engine.Message(mb, "LateUpdate", null, false);
+                    Engine.Message(mb, message);
                 }
             }
-            Engine.FlushDestroys();
         }
 
         /// <summary>
@@ -71,7 +69,6 @@ namespace UnityEngine
 
     public static class Time
     {
-
         public static float deltaTime { get; private set; }
         public static float time { get; private set; }
         public static int frameCount { get; private set; }
@@ -91,124 +88,44 @@ namespace UnityEngine
         }
     }
 
-    public class YieldInstruction
-    {
-    }
-
-    public abstract class CustomYieldInstruction : IEnumerator
+    public abstract class CustomYieldInstruction
     {
         public abstract bool keepWaiting { get; }
-
-        public object Current
-        {
-            get { return null; }
-        }
-
-        public bool MoveNext()
-        {
-            return keepWaiting;
-        }
-
-        public void Reset()
-        {
-        }
     }
 
-    public sealed class WaitForSeconds : YieldInstruction
-    {
-        internal readonly float m_Seconds;
-
-        public WaitForSeconds(float seconds)
-        {
-            m_Seconds = seconds;
-        }
-    }
-
-    /// <summary>A running coroutine: a stack of nested routines and what the top one waits for.</summary>
-    public sealed class Coroutine : YieldInstruction
+    /// <summary>A running coroutine and what it waits for: a CustomYieldInstruction, else the next frame.</summary>
+    public sealed class Coroutine
     {
         internal readonly MonoBehaviour m_Owner;
-        internal readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
         internal bool m_Done;
-        private bool m_HasWait;
+        private readonly IEnumerator m_Routine;
         private object m_Wait;
-        private int m_WaitFrame;
-        private float m_WaitUntilTime;
+        private int m_WaitFrame = -1;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             m_Owner = owner;
-            m_Stack.Push(routine);
-        }
-
-        private bool Waiting()
-        {
-            if (!m_HasWait)
-            {
-                return false;
-            }
-            object wait = m_Wait;
-            if (wait == null)
-            {
-                return Time.frameCount <= m_WaitFrame;
-            }
-            if (wait is WaitForSeconds)
-            {
-                return Time.time < m_WaitUntilTime;
-            }
-            if (wait is Coroutine other)
-            {
-                return !other.m_Done;
-            }
-            if (wait is CustomYieldInstruction custom)
-            {
-                return custom.keepWaiting;
-            }
-            return Time.frameCount <= m_WaitFrame;
+            m_Routine = routine;
         }
 
         internal void Step()
         {
-            if (m_Done || Waiting())
+            if (m_Done || (m_Wait is CustomYieldInstruction custom ? custom.keepWaiting : Time.frameCount <= m_WaitFrame))
             {
                 return;
             }
-            m_HasWait = false;
-            while (!m_Done && m_Stack.Count > 0)
+            try
             {
-                IEnumerator top = m_Stack.Peek();
-                bool more;
-                try
-                {
-                    more = top.MoveNext();
-                }
-                catch (Exception ex)
-                {
-                    Debug.LogException(ex);
-                    m_Done = true;
-                    return;
-                }
-                if (!more)
-                {
-                    m_Stack.Pop();
-                    continue;
-                }
-                object current = top.Current;
-                if (current is IEnumerator nested && !(current is CustomYieldInstruction))
-                {
-                    m_Stack.Push(nested);
-                    continue;
-                }
-                m_HasWait = true;
-                m_Wait = current;
-                m_WaitFrame = Time.frameCount;
-                if (current is WaitForSeconds seconds)
-                {
-                    m_WaitUntilTime = Time.time + seconds.m_Seconds;
-                }
+                m_Done = !m_Routine.MoveNext();
+            }
+            catch (Exception ex)
+            {
+                Debug.LogException(ex);
+                m_Done = true;
                 return;
             }
-            m_Done = true;
+            m_Wait = m_Routine.Current;
+            m_WaitFrame = Time.frameCount;
         }
     }
 
@@ -220,16 +137,6 @@ namespace UnityEngine
         internal static readonly List<Object> s_PendingDestroy = new List<Object>();
         private static readonly Dictionary<(Type, string), MethodInfo[]> s_Methods = new Dictionary<(Type, string), MethodInfo[]>();
 
-        internal static void Register(GameObject go)
-        {
-            s_Scene.Add(go);
-        }
-
-        internal static GameObject[] SceneObjects()
-        {
-            return s_Scene.ToArray();
-        }
-
         internal static List<MonoBehaviour> LiveBehaviours()
         {
             List<MonoBehaviour> result = new List<MonoBehaviour>();
@@ -237,7 +144,7 @@ namespace UnityEngine
             {
                 foreach (Component comp in go.m_Components)
                 {
-                    if (comp is MonoBehaviour mb && !mb.m_Destroyed)
+                    if (comp is MonoBehaviour mb)
                     {
                         result.Add(mb);
                     }
@@ -248,10 +155,10 @@ namespace UnityEngine
 
         internal static bool Runs(MonoBehaviour mb)
         {
-            return !mb.m_Destroyed && mb.m_Awoken && mb.enabled && mb.m_GameObject.m_InScene && mb.m_GameObject.activeInHierarchy;
+            return !mb.m_Destroyed && mb.m_Awoken && mb.m_GameObject.activeInHierarchy;
         }
 
-        /// <summary>Awake / OnEnable / OnDisable as the object's active state and the behaviour's enabled flag now say.</summary>
+        /// <summary>Awake once the object is active in the scene; an inactive object's coroutines stop.</summary>
         internal static void RefreshComponent(Component comp)
         {
             MonoBehaviour mb = comp as MonoBehaviour;
@@ -259,32 +166,20 @@ namespace UnityEngine
             {
                 return;
             }
-            bool active = mb.m_GameObject.activeInHierarchy;
-            if (active && !mb.m_Awoken)
-            {
-                mb.m_Awoken = true;
-                Message(mb, "Awake", null, false);
-            }
-            bool shouldEnable = active && mb.enabled && mb.m_Awoken && !mb.m_Destroyed;
-            if (shouldEnable && !mb.m_OnEnableCalled)
-            {
-                mb.m_OnEnableCalled = true;
-                Message(mb, "OnEnable", null, false);
-            }
-            else if (!shouldEnable && mb.m_OnEnableCalled)
-            {
-                mb.m_OnEnableCalled = false;
-                Message(mb, "OnDisable", null, false);
-            }
-            if (!active)
+            if (!mb.m_GameObject.activeInHierarchy)
             {
                 StopCoroutines(mb);
+            }
+            else if (!mb.m_Awoken)
+            {
+                mb.m_Awoken = true;
+                Message(mb, "Awake");
             }
         }
 
         internal static void RefreshTree(GameObject go)
         {
-            if (go == null || !go.m_InScene)
+            if (!go.m_InScene)
             {
                 return;
             }
@@ -295,23 +190,6 @@ namespace UnityEngine
             foreach (Transform child in go.m_Transform.m_Children.ToArray())
             {
                 RefreshTree(child.m_GameObject);
-            }
-        }
-
-        internal static void SweepActivation()
-        {
-            foreach (GameObject go in s_Scene.ToArray())
-            {
-                if (!go.m_Destroyed && go.activeInHierarchy)
-                {
-                    foreach (Component comp in go.m_Components.ToArray())
-                    {
-                        if (comp is MonoBehaviour mb && (!mb.m_Awoken || (mb.enabled && !mb.m_OnEnableCalled)))
-                        {
-                            RefreshComponent(mb);
-                        }
-                    }
-                }
             }
         }
 
@@ -330,10 +208,6 @@ namespace UnityEngine
         {
             foreach (Coroutine co in s_Coroutines.ToArray())
             {
-                if (!co.m_Done && co.m_Owner.m_Destroyed)
-                {
-                    co.m_Done = true;
-                }
                 co.Step();
             }
             s_Coroutines.RemoveAll(co => co.m_Done);
@@ -341,49 +215,36 @@ namespace UnityEngine
 
         private static MethodInfo[] FindMethods(Type type, string name)
         {
-            lock (s_Methods)
+            if (!s_Methods.TryGetValue((type, name), out MethodInfo[] found))
             {
-                if (!s_Methods.TryGetValue((type, name), out MethodInfo[] found))
+                found = new MethodInfo[2];
+                for (Type t = type; t != typeof(MonoBehaviour); t = t.BaseType)
                 {
-                    MethodInfo none = null;
-                    MethodInfo one = null;
-                    for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+                    foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
-                        foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        int count = m.GetParameters().Length;
+                        if (m.Name == name && !m.IsGenericMethod && count < 2 && found[count] == null)
                         {
-                            if (m.Name != name || m.IsGenericMethod)
-                            {
-                                continue;
-                            }
-                            int count = m.GetParameters().Length;
-                            if (count == 0 && none == null)
-                            {
-                                none = m;
-                            }
-                            else if (count == 1 && one == null)
-                            {
-                                one = m;
-                            }
+                            found[count] = m;
                         }
                     }
-                    found = new[] { none, one };
-                    s_Methods[(type, name)] = found;
                 }
-                return found;
+                s_Methods[(type, name)] = found;
             }
+            return found;
         }
 
         /// <summary>Calls a Unity message by name (private too); an exception is logged, as Unity does.</summary>
-        internal static void Message(MonoBehaviour mb, string name, object arg, bool withArg)
+        internal static void Message(MonoBehaviour mb, string name, object arg = null, bool withArg = false)
         {
             MethodInfo[] methods = FindMethods(mb.GetType(), name);
             MethodInfo method = withArg && methods[1] != null ? methods[1] : methods[0];
-            object[] args = null;
             if (method == null)
             {
                 return;
             }
-            if (method.GetParameters().Length == 1)
+            object[] args = null;
+            if (method == methods[1])
             {
                 Type p = method.GetParameters()[0].ParameterType;
                 if (arg != null && !p.IsInstanceOfType(arg))
@@ -395,40 +256,26 @@ namespace UnityEngine
             }
             try
             {
-                object result = method.Invoke(mb, args);
-                if (result is IEnumerator routine && (name == "Start" || withArg))
-                {
-                    mb.StartCoroutine(routine);
-                }
+                method.Invoke(mb, args);
             }
             catch (TargetInvocationException ex)
             {
-                Debug.LogException(ex.InnerException ?? ex);
+                Debug.LogException(ex.InnerException);
             }
         }
 
-        internal static void Destroy(Object obj, bool immediate)
+        internal static void Destroy(Object obj)
         {
             if (ReferenceEquals(obj, null) || obj.m_Destroyed)
             {
                 return;
             }
-            GameObject go = obj as GameObject;
-            if (go != null && !go.m_InScene)
+            if (obj is GameObject go && !go.m_InScene)
             {
                 Debug.LogError("Destroying assets is not permitted: " + go.name);
                 return;
             }
-            if (obj is Transform)
-            {
-                Debug.LogError("Can't destroy Transform component of '" + obj.name + "'.");
-                return;
-            }
-            if (immediate)
-            {
-                DestroyNow(obj);
-            }
-            else if (!s_PendingDestroy.Contains(obj))
+            if (!s_PendingDestroy.Contains(obj))
             {
                 s_PendingDestroy.Add(obj);
             }
@@ -489,21 +336,12 @@ namespace UnityEngine
 
         private static void DestroyComponent(Component comp)
         {
-            if (comp.m_Destroyed)
+            if (comp is MonoBehaviour mb && !mb.m_Destroyed)
             {
-                return;
-            }
-            if (comp is MonoBehaviour mb)
-            {
-                if (mb.m_OnEnableCalled)
-                {
-                    mb.m_OnEnableCalled = false;
-                    Message(mb, "OnDisable", null, false);
-                }
                 StopCoroutines(mb);
                 if (mb.m_Awoken)
                 {
-                    Message(mb, "OnDestroy", null, false);
+                    Message(mb, "OnDestroy");
                 }
             }
             comp.m_Destroyed = true;
@@ -519,11 +357,7 @@ namespace UnityEngine
             {
                 throw new ArgumentException("The Object you want to instantiate is null.");
             }
-            GameObject source = original as GameObject ?? (original as Component)?.m_GameObject;
-            if (source == null)
-            {
-                return CopyAsset(original);
-            }
+            GameObject source = original as GameObject ?? ((Component)original).m_GameObject;
             Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
             GameObject copy = CopyTree(source, map);
             copy.name = source.name + "(Clone)";
@@ -532,10 +366,18 @@ namespace UnityEngine
             copy.m_Transform.rotation = source.m_Transform.rotation;
             foreach (KeyValuePair<Object, Object> pair in map)
             {
-                if (pair.Value is Component comp && !(comp is Transform))
+                if (pair.Key is Component from && !(from is Transform))
                 {
-                    RepointFields(comp, map);
-                    comp.OnCopied();
+                    Component to = (Component)pair.Value;
+                    for (Type t = from.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
+                    {
+                        foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        {
+                            object value = f.GetValue(from);
+                            f.SetValue(to, value is Object obj && map.TryGetValue(obj, out Object mapped) ? mapped : value);
+                        }
+                    }
+                    to.OnCopied();
                 }
             }
             RefreshTree(copy);
@@ -548,10 +390,6 @@ namespace UnityEngine
             copy.tag = source.tag;
             copy.layer = source.layer;
             copy.m_ActiveSelf = source.m_ActiveSelf;
-            if (source.m_Transform is RectTransform)
-            {
-                copy.m_Transform.ReplaceWith(new RectTransform());
-            }
             copy.m_Transform.CopyLocalFrom(source.m_Transform);
             map[source] = copy;
             map[source.m_Transform] = copy.m_Transform;
@@ -562,7 +400,6 @@ namespace UnityEngine
                     continue;
                 }
                 Component c = (Component)Activator.CreateInstance(comp.GetType(), true);
-                CopyFields(comp, c);
                 c.m_GameObject = copy;
                 copy.m_Components.Add(c);
                 map[comp] = c;
@@ -573,107 +410,6 @@ namespace UnityEngine
                 childCopy.m_Transform.m_Parent = copy.m_Transform;
                 copy.m_Transform.m_Children.Add(childCopy.m_Transform);
             }
-            return copy;
-        }
-
-        private static IEnumerable<FieldInfo> CopiedFields(Type type)
-        {
-            for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
-            {
-                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    yield return f;
-                }
-            }
-        }
-
-        private static readonly MethodInfo s_MemberwiseClone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
-
-        /// <summary>
-        /// Values, strings, engine objects, arrays, lists, dictionaries and [Serializable] class
-        /// instances are copied (collections and such instances as shallow copies of their own);
-        /// other references (delegates, plain runtime objects) keep what the copy's constructor made,
-        /// as Unity does not serialise them either.
-        /// </summary>
-        private static void CopyFields(Component from, Component to)
-        {
-            foreach (FieldInfo f in CopiedFields(from.GetType()))
-            {
-                object value = f.GetValue(from);
-                if (value == null || value is Object || value is string || value.GetType().IsValueType)
-                {
-                    f.SetValue(to, value);
-                }
-                else if (value is Array array)
-                {
-                    f.SetValue(to, array.Clone());
-                }
-                else if (value is IList list && value.GetType().IsGenericType)
-                {
-                    IList copy = (IList)Activator.CreateInstance(value.GetType());
-                    foreach (object item in list)
-                    {
-                        copy.Add(item);
-                    }
-                    f.SetValue(to, copy);
-                }
-                else if (value is IDictionary dict && value.GetType().IsGenericType)
-                {
-                    IDictionary copy = (IDictionary)Activator.CreateInstance(value.GetType());
-                    foreach (DictionaryEntry entry in dict)
-                    {
-                        copy[entry.Key] = entry.Value;
-                    }
-                    f.SetValue(to, copy);
-                }
-                else if (value.GetType().IsDefined(typeof(SerializableAttribute), false) && !(value is Delegate))
-                {
-                    f.SetValue(to, s_MemberwiseClone.Invoke(value, null));
-                }
-            }
-            if (from is Behaviour b)
-            {
-                typeof(Behaviour).GetField("m_Enabled", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(to, b.enabled);
-            }
-        }
-
-        /// <summary>References into the original hierarchy now point into the copy.</summary>
-        private static void RepointFields(Component comp, Dictionary<Object, Object> map)
-        {
-            foreach (FieldInfo f in CopiedFields(comp.GetType()))
-            {
-                object value = f.GetValue(comp);
-                if (value is Object obj)
-                {
-                    if (map.TryGetValue(obj, out Object mapped))
-                    {
-                        f.SetValue(comp, mapped);
-                    }
-                }
-                else if (value is IList list && (value is Array || value.GetType().IsGenericType))
-                {
-                    for (int i = 0; i < list.Count; i++)
-                    {
-                        if (list[i] is Object item && map.TryGetValue(item, out Object mappedItem))
-                        {
-                            list[i] = mappedItem;
-                        }
-                    }
-                }
-            }
-        }
-
-        private static Object CopyAsset(Object original)
-        {
-            Object copy = (Object)Activator.CreateInstance(original.GetType(), true);
-            for (Type t = original.GetType(); t != null && t != typeof(Object); t = t.BaseType)
-            {
-                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    f.SetValue(copy, f.GetValue(original));
-                }
-            }
-            copy.name = original.name + "(Clone)";
             return copy;
         }
     }

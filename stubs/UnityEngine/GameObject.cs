@@ -16,10 +16,6 @@ namespace UnityEngine
         public string tag = "Untagged";
         public int layer;
 
-        public GameObject() : this(true, "New Game Object")
-        {
-        }
-
         public GameObject(string name) : this(true, name)
         {
         }
@@ -33,7 +29,7 @@ namespace UnityEngine
             m_Components.Add(m_Transform);
             if (inScene)
             {
-                Engine.Register(this);
+                Engine.s_Scene.Add(this);
             }
         }
 
@@ -70,32 +66,18 @@ namespace UnityEngine
             Engine.RefreshTree(this);
         }
 
-        public bool CompareTag(string tag)
-        {
-            return this.tag == tag;
-        }
-
+        /// <summary>A RectTransform takes the Transform's place; another Transform type gives the one there.</summary>
         public T AddComponent<T>() where T : Component
         {
-            return (T)AddComponent(typeof(T));
-        }
-
-        public Component AddComponent(Type componentType)
-        {
-            if (typeof(Transform).IsAssignableFrom(componentType))
+            if (typeof(Transform).IsAssignableFrom(typeof(T)))
             {
-                if (componentType == typeof(RectTransform) && !(m_Transform is RectTransform))
+                if (typeof(T) == typeof(RectTransform) && !(m_Transform is RectTransform))
                 {
                     m_Transform.ReplaceWith(new RectTransform());
                 }
-                return m_Transform;
+                return (T)(Component)m_Transform;
             }
-            if (componentType.IsAbstract)
-            {
-                Debug.LogError("Cannot add component of abstract type " + componentType.Name);
-                return null;
-            }
-            Component comp = (Component)Activator.CreateInstance(componentType, true);
+            T comp = (T)Activator.CreateInstance(typeof(T), true);
             comp.m_GameObject = this;
             m_Components.Add(comp);
             Engine.RefreshComponent(comp);
@@ -104,29 +86,14 @@ namespace UnityEngine
 
         public T GetComponent<T>()
         {
-            return (T)(object)GetComponent(typeof(T));
-        }
-
-        public Component GetComponent(Type type)
-        {
-            foreach (Component comp in m_Components)
-            {
-                if (type.IsInstanceOfType(comp) && !comp.m_Destroyed)
-                {
-                    return comp;
-                }
-            }
-            return null;
+            List<T> result = new List<T>();
+            CollectComponents(result);
+            return result.Count > 0 ? result[0] : default(T);
         }
 
         public T GetComponentInChildren<T>()
         {
-            return GetComponentInChildren<T>(false);
-        }
-
-        public T GetComponentInChildren<T>(bool includeInactive)
-        {
-            T[] all = GetComponentsInChildren<T>(includeInactive);
+            T[] all = GetComponentsInChildren<T>(false);
             return all.Length > 0 ? all[0] : default(T);
         }
 
@@ -178,28 +145,17 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>The first active scene object of that name; a path "a/b" goes down from a (with a leading '/', a root).</summary>
+        /// <summary>The first active scene object of that name.</summary>
         public static GameObject Find(string name)
         {
-            string[] parts = name.TrimStart('/').Split(new[] { '/' }, 2);
-            foreach (GameObject go in Engine.SceneObjects())
+            foreach (GameObject go in Engine.s_Scene)
             {
-                if (go.name != parts[0] || !go.activeInHierarchy || (name.StartsWith("/") && go.m_Transform.m_Parent != null))
-                {
-                    continue;
-                }
-                if (parts.Length == 1)
+                if (go.name == name && go.activeInHierarchy)
                 {
                     return go;
-                }
-                Transform child = go.m_Transform.Find(parts[1]);
-                if (child != null && child.m_GameObject.activeInHierarchy)
-                {
-                    return child.m_GameObject;
                 }
             }
             return null;
         }
-
     }
 }

@@ -6,8 +6,6 @@ namespace UnityEngine
 {
     public class Object
     {
-        private static int s_NextId;
-        private readonly int m_InstanceId = ++s_NextId;
         private string m_Name = string.Empty;
         internal bool m_Destroyed;
 
@@ -29,7 +27,7 @@ namespace UnityEngine
 
         public override int GetHashCode()
         {
-            return m_InstanceId;
+            return base.GetHashCode();
         }
 
         internal static bool IsAlive(Object obj)
@@ -66,14 +64,12 @@ namespace UnityEngine
         /// <summary>Takes effect at the end of the current frame, as in Unity.</summary>
         public static void Destroy(Object obj)
         {
-            Engine.Destroy(obj, false);
+            Engine.Destroy(obj);
         }
 
         /// <summary>There is one scene only, so this marks nothing.</summary>
         public static void DontDestroyOnLoad(Object target)
         {
         }
-
     }
-
 }

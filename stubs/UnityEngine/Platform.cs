@@ -1,6 +1,7 @@
 // Part of the Unity engine stand-in: Debug (to stdout), Input (no keys), Application, Screen,
 // SystemInfo (from this machine), Network.player, LayerMask and their enums.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -14,41 +15,29 @@ namespace UnityEngine
 {
     public static class Debug
     {
-        private static readonly object s_Lock = new object();
-
-        private static void Write(string text)
-        {
-            lock (s_Lock)
-            {
-                Console.WriteLine(text);
-            }
-        }
-
         public static void Log(object message)
         {
-            Write(message == null ? "Null" : message.ToString());
+            Console.WriteLine(message == null ? "Null" : message.ToString());
         }
 
         public static void LogWarning(object message)
         {
-            Write("Warning: " + message);
+            Console.WriteLine("Warning: " + message);
         }
 
         public static void LogError(object message)
         {
-            Write("Error: " + message);
+            Console.WriteLine("Error: " + message);
         }
 
         public static void LogException(Exception exception)
         {
-            Write("Exception: " + exception);
+            Console.WriteLine("Exception: " + exception);
         }
-
     }
 
     public enum KeyCode
     {
-        None = 0,
         K = 107
     }
 
@@ -60,24 +49,21 @@ namespace UnityEngine
 
     public enum RuntimePlatform
     {
-        OSXEditor = 0,
         OSXPlayer = 1,
         WindowsPlayer = 2,
-        WindowsEditor = 7,
-        IPhonePlayer = 8,
         Android = 11,
-        LinuxPlayer = 13,
-        LinuxEditor = 16
+        LinuxPlayer = 13
     }
 
     public enum SystemLanguage
     {
-        Afrikaans = 0, Arabic = 1, Basque = 2, Belarusian = 3, Bulgarian = 4, Catalan = 5, Chinese = 6, Czech = 7,
-        Danish = 8, Dutch = 9, English = 10, Estonian = 11, Faroese = 12, Finnish = 13, French = 14, German = 15,
-        Greek = 16, Hebrew = 17, Hungarian = 18, Icelandic = 19, Indonesian = 20, Italian = 21, Japanese = 22,
-        Korean = 23, Latvian = 24, Lithuanian = 25, Norwegian = 26, Polish = 27, Portuguese = 28, Romanian = 29,
-        Russian = 30, SerboCroatian = 31, Slovak = 32, Slovenian = 33, Spanish = 34, Swedish = 35, Thai = 36,
-        Turkish = 37, Ukrainian = 38, Vietnamese = 39, ChineseSimplified = 40, ChineseTraditional = 41, Unknown = 42
+        Chinese = 6,
+        English = 10,
+        French = 14,
+        Russian = 30,
+        ChineseSimplified = 40,
+        ChineseTraditional = 41,
+        Unknown = 42
     }
 
     public static class Application
@@ -100,53 +86,37 @@ namespace UnityEngine
             }
         }
 
-        public static RuntimePlatform platform
-        {
-            get
-            {
-                if (RuntimeInformation.IsOSPlatform(OSPlatform.Windows))
-                {
-                    return RuntimePlatform.WindowsPlayer;
-                }
-                return RuntimeInformation.IsOSPlatform(OSPlatform.OSX) ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer;
-            }
-        }
-
-        /// <summary>From the current UI culture; the invariant culture counts as English.</summary>
+        /// <summary>From the current UI culture; the invariant culture counts as English, a language the game does not name as Unknown.</summary>
         public static SystemLanguage systemLanguage
         {
             get
             {
-                CultureInfo culture = CultureInfo.CurrentUICulture;
-                string lang = culture.TwoLetterISOLanguageName;
-                if (lang == "iv")
+                string n = CultureInfo.CurrentUICulture.Name;
+                switch (CultureInfo.CurrentUICulture.TwoLetterISOLanguageName)
                 {
-                    return SystemLanguage.English;
+                    case "zh":
+                        if (n.Contains("Hant") || n.EndsWith("TW") || n.EndsWith("HK") || n.EndsWith("MO"))
+                        {
+                            return SystemLanguage.ChineseTraditional;
+                        }
+                        return n == "zh" ? SystemLanguage.Chinese : SystemLanguage.ChineseSimplified;
+                    case "iv":
+                    case "en":
+                        return SystemLanguage.English;
+                    case "fr":
+                        return SystemLanguage.French;
+                    case "ru":
+                        return SystemLanguage.Russian;
+                    default:
+                        return SystemLanguage.Unknown;
                 }
-                if (lang == "zh")
-                {
-                    string n = culture.Name;
-                    if (n.Contains("Hant") || n.EndsWith("TW") || n.EndsWith("HK") || n.EndsWith("MO"))
-                    {
-                        return SystemLanguage.ChineseTraditional;
-                    }
-                    return n == "zh" ? SystemLanguage.Chinese : SystemLanguage.ChineseSimplified;
-                }
-                string english = culture.IsNeutralCulture ? culture.EnglishName : culture.Parent.EnglishName;
-                if (lang == "nb" || lang == "nn" || lang == "no")
-                {
-                    return SystemLanguage.Norwegian;
-                }
-                return Enum.TryParse(english, out SystemLanguage found) ? found : SystemLanguage.Unknown;
             }
         }
-
     }
 
     public static class SleepTimeout
     {
         public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
     }
 
     /// <summary>A phone-sized screen in portrait.</summary>
@@ -154,15 +124,13 @@ namespace UnityEngine
     {
         public static int width { get { return 1080; } }
         public static int height { get { return 1920; } }
-        public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
+        public static int sleepTimeout { get; set; }
     }
 
     /// <summary>This machine's figures; no GPU is queried, so the graphics ones are fixed mid-range values.</summary>
     public static class SystemInfo
     {
-        private static string s_Id;
-
-        /// <summary>GAME_DEVICE_ID, else a SHA-1 of this machine's id: stable per machine.</summary>
+        /// <summary>GAME_DEVICE_ID, else a SHA-1 of this machine's name: stable per machine.</summary>
         public static string deviceUniqueIdentifier
         {
             get
@@ -172,49 +140,26 @@ namespace UnityEngine
                 {
                     return env;
                 }
-                if (s_Id == null)
-                {
-                    string seed = ReadFirst("/etc/machine-id", "/var/lib/dbus/machine-id") ?? Environment.MachineName;
-                    byte[] hash = SHA1.HashData(Encoding.UTF8.GetBytes(seed));
-                    s_Id = Convert.ToHexString(hash).ToLowerInvariant();
-                }
-                return s_Id;
+                return Convert.ToHexString(SHA1.HashData(Encoding.UTF8.GetBytes(Environment.MachineName))).ToLowerInvariant();
             }
         }
 
         public static string deviceModel
         {
-            get { return ReadFirst("/sys/devices/virtual/dmi/id/product_name") ?? RuntimeInformation.OSDescription; }
+            get { return RuntimeInformation.OSDescription; }
         }
 
         public static int graphicsMemorySize { get { return 1024; } }
         public static int graphicsShaderLevel { get { return 50; } }
         public static int processorCount { get { return Environment.ProcessorCount; } }
 
-        /// <summary>In MHz, from /proc/cpuinfo or cpufreq; 0 when unknown.</summary>
+        /// <summary>In MHz, from /proc/cpuinfo; 0 when unknown.</summary>
         public static int processorFrequency
         {
             get
             {
-                string max = ReadFirst("/sys/devices/system/cpu/cpu0/cpufreq/cpuinfo_max_freq");
-                if (max != null && long.TryParse(max, out long khz))
-                {
-                    return (int)(khz / 1000);
-                }
-                try
-                {
-                    foreach (string line in File.ReadLines("/proc/cpuinfo"))
-                    {
-                        if (line.StartsWith("cpu MHz"))
-                        {
-                            return (int)double.Parse(line.Substring(line.IndexOf(':') + 1).Trim(), CultureInfo.InvariantCulture);
-                        }
-                    }
-                }
-                catch (Exception)
-                {
-                }
-                return 0;
+                string line = File.Exists("/proc/cpuinfo") ? File.ReadLines("/proc/cpuinfo").FirstOrDefault(l => l.StartsWith("cpu MHz")) : null;
+                return line == null ? 0 : (int)double.Parse(line.Substring(line.IndexOf(':') + 1), CultureInfo.InvariantCulture);
             }
         }
 
@@ -226,26 +171,14 @@ namespace UnityEngine
 
         public static RuntimePlatform platform
         {
-            get { return Application.platform; }
-        }
-
-        private static string ReadFirst(params string[] paths)
-        {
-            foreach (string path in paths)
+            get
             {
-                try
+                if (OperatingSystem.IsWindows())
                 {
-                    string text = File.ReadAllText(path).Trim();
-                    if (text.Length > 0)
-                    {
-                        return text;
-                    }
+                    return RuntimePlatform.WindowsPlayer;
                 }
-                catch (Exception)
-                {
-                }
+                return OperatingSystem.IsMacOS() ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer;
             }
-            return null;
         }
     }
 
@@ -257,7 +190,7 @@ namespace UnityEngine
 
     public static class Network
     {
-        /// <summary>This machine's first IPv4 address and a guid derived from the device id.</summary>
+        /// <summary>This machine's first IPv4 address, and the device id as guid.</summary>
         public static NetworkPlayer player
         {
             get
@@ -282,53 +215,23 @@ namespace UnityEngine
                 catch (Exception)
                 {
                 }
-                byte[] hash = SHA1.HashData(Encoding.UTF8.GetBytes(SystemInfo.deviceUniqueIdentifier));
-                string guid = BitConverter.ToUInt64(hash, 0).ToString(CultureInfo.InvariantCulture);
-                return new NetworkPlayer { ipAddress = ip, guid = guid };
+                return new NetworkPlayer { ipAddress = ip, guid = SystemInfo.deviceUniqueIdentifier };
             }
         }
     }
 
     public struct LayerMask
     {
-        private static readonly string[] s_Names = new string[32];
+        private static readonly List<string> s_Names = new List<string>();
 
-        static LayerMask()
-        {
-            s_Names[0] = "Default";
-            s_Names[1] = "TransparentFX";
-            s_Names[2] = "Ignore Raycast";
-            s_Names[4] = "Water";
-            s_Names[5] = "UI";
-        }
-
-        /// <summary>
-        /// Unity's built-in layers keep their numbers; any other name is one of the game's own layers
-        /// and gets the next free user layer (from 8) the first time it is asked for.
-        /// </summary>
+        /// <summary>The game's own layers: each name gets the next user layer (from 8) the first time it is asked for.</summary>
         public static int NameToLayer(string layerName)
         {
-            lock (s_Names)
+            if (!s_Names.Contains(layerName))
             {
-                int free = -1;
-                for (int i = 0; i < 32; i++)
-                {
-                    if (s_Names[i] == layerName)
-                    {
-                        return i;
-                    }
-                    if (free < 0 && i >= 8 && s_Names[i] == null)
-                    {
-                        free = i;
-                    }
-                }
-                if (free >= 0 && !string.IsNullOrEmpty(layerName))
-                {
-                    s_Names[free] = layerName;
-                }
-                return free;
+                s_Names.Add(layerName);
             }
+            return 8 + s_Names.IndexOf(layerName);
         }
-
     }
 }

@@ -6,7 +6,6 @@ namespace UnityEngine
 {
     public enum Space
     {
-        World = 0,
         Self = 1
     }
 
@@ -60,7 +59,6 @@ namespace UnityEngine
 
         public Vector3 eulerAngles
         {
-            get { return rotation.eulerAngles; }
             set { rotation = Quaternion.Euler(value); }
         }
 
@@ -82,15 +80,11 @@ namespace UnityEngine
         public Transform parent
         {
             get { return m_Parent; }
-            set { SetParent(value, true); }
+            set { SetParent(value); }
         }
 
+        /// <summary>The world position, rotation and scale stay.</summary>
         public void SetParent(Transform parent)
-        {
-            SetParent(parent, true);
-        }
-
-        public void SetParent(Transform parent, bool worldPositionStays)
         {
             if (ReferenceEquals(parent, m_Parent))
             {
@@ -116,56 +110,23 @@ namespace UnityEngine
             {
                 parent.m_Children.Add(this);
             }
-            if (worldPositionStays)
-            {
-                position = pos;
-                rotation = rot;
-                Vector3 parentScale = parent == null ? Vector3.one : parent.lossyScale;
-                m_LocalScale = new Vector3(Div(scale.x, parentScale.x), Div(scale.y, parentScale.y), Div(scale.z, parentScale.z));
-            }
+            position = pos;
+            rotation = rot;
+            Vector3 parentScale = parent == null ? Vector3.one : parent.lossyScale;
+            m_LocalScale = Divide(scale, parentScale);
             Engine.RefreshTree(m_GameObject);
         }
 
-        /// <summary>A child by name, or a path "a/b/c" through children; inactive ones included.</summary>
+        /// <summary>A child by name, inactive ones included.</summary>
         public Transform Find(string n)
         {
-            Transform current = this;
-            foreach (string part in n.Split('/'))
-            {
-                Transform next = null;
-                foreach (Transform child in current.m_Children)
-                {
-                    if (child.name == part)
-                    {
-                        next = child;
-                        break;
-                    }
-                }
-                if (next == null)
-                {
-                    return null;
-                }
-                current = next;
-            }
-            return current;
+            return m_Children.Find(child => child.name == n);
         }
 
-        public void Rotate(float xAngle, float yAngle, float zAngle)
-        {
-            Rotate(xAngle, yAngle, zAngle, Space.Self);
-        }
-
+        /// <summary>The game only rotates in its own space (Space.Self).</summary>
         public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo)
         {
-            Quaternion q = Quaternion.Euler(xAngle, yAngle, zAngle);
-            if (relativeTo == Space.Self)
-            {
-                m_LocalRotation = m_LocalRotation * q;
-            }
-            else
-            {
-                rotation = q * rotation;
-            }
+            m_LocalRotation = m_LocalRotation * Quaternion.Euler(xAngle, yAngle, zAngle);
         }
 
         internal Vector3 TransformPoint(Vector3 p)
@@ -178,7 +139,7 @@ namespace UnityEngine
         {
             Vector3 inParent = m_Parent == null ? p : m_Parent.InverseTransformPoint(p);
             Vector3 v = Quaternion.Inverse(m_LocalRotation) * (inParent - m_LocalPosition);
-            return new Vector3(Div(v.x, m_LocalScale.x), Div(v.y, m_LocalScale.y), Div(v.z, m_LocalScale.z));
+            return Divide(v, m_LocalScale);
         }
 
         internal void CopyLocalFrom(Transform other)
@@ -211,9 +172,10 @@ namespace UnityEngine
             m_Destroyed = true;
         }
 
-        private static float Div(float a, float b)
+        /// <summary>Component by component; 0 where b is 0.</summary>
+        private static Vector3 Divide(Vector3 a, Vector3 b)
         {
-            return b == 0f ? 0f : a / b;
+            return new Vector3(b.x == 0f ? 0f : a.x / b.x, b.y == 0f ? 0f : a.y / b.y, b.z == 0f ? 0f : a.z / b.z);
         }
     }
 

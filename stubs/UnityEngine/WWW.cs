@@ -16,41 +16,24 @@ namespace UnityEngine
 
         private volatile bool m_Done;
         private string m_Error;
-        private byte[] m_Bytes = new byte[0];
+        private string m_Text = string.Empty;
 
-        /// <summary>POST when there is post data, else GET.</summary>
+        /// <summary>A POST of the data; headers named Content-* replace those of the body.</summary>
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
-            string target;
-            try
+            HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Post, Redirect(url));
+            request.Content = new ByteArrayContent(postData);
+            request.Content.Headers.TryAddWithoutValidation("Content-Type", "application/x-www-form-urlencoded");
+            foreach (KeyValuePair<string, string> header in headers)
             {
-                target = Redirect(url);
-            }
-            catch (UriFormatException)
-            {
-                m_Error = "Malformed URL: " + url;
-                m_Done = true;
-                return;
-            }
-            HttpRequestMessage request = new HttpRequestMessage(postData != null ? HttpMethod.Post : HttpMethod.Get, target);
-            if (postData != null)
-            {
-                request.Content = new ByteArrayContent(postData);
-                request.Content.Headers.TryAddWithoutValidation("Content-Type", "application/x-www-form-urlencoded");
-            }
-            if (headers != null)
-            {
-                foreach (KeyValuePair<string, string> header in headers)
+                if (header.Key.StartsWith("Content-", StringComparison.OrdinalIgnoreCase))
                 {
-                    if (request.Content != null && header.Key.StartsWith("Content-", StringComparison.OrdinalIgnoreCase))
-                    {
-                        request.Content.Headers.Remove(header.Key);
-                        request.Content.Headers.TryAddWithoutValidation(header.Key, header.Value);
-                    }
-                    else
-                    {
-                        request.Headers.TryAddWithoutValidation(header.Key, header.Value);
-                    }
+                    request.Content.Headers.Remove(header.Key);
+                    request.Content.Headers.TryAddWithoutValidation(header.Key, header.Value);
+                }
+                else
+                {
+                    request.Headers.TryAddWithoutValidation(header.Key, header.Value);
                 }
             }
             Task.Run(() => Send(request));
@@ -59,14 +42,13 @@ namespace UnityEngine
         /// <summary>The URL with GAME_SERVER's scheme, host and port when that is set.</summary>
         private static string Redirect(string url)
         {
-            Uri uri = new Uri(url, UriKind.Absolute);
             string server = Environment.GetEnvironmentVariable("GAME_SERVER");
             if (string.IsNullOrEmpty(server))
             {
-                return uri.AbsoluteUri;
+                return url;
             }
             Uri target = new Uri(server, UriKind.Absolute);
-            return target.Scheme + "://" + target.Authority + uri.PathAndQuery;
+            return target.Scheme + "://" + target.Authority + new Uri(url, UriKind.Absolute).PathAndQuery;
         }
 
         private async Task Send(HttpRequestMessage request)
@@ -75,8 +57,7 @@ namespace UnityEngine
             {
                 using (HttpResponseMessage response = await s_Client.SendAsync(request))
                 {
-                    byte[] body = await response.Content.ReadAsByteArrayAsync();
-                    m_Bytes = body;
+                    m_Text = await response.Content.ReadAsStringAsync();
                     if (!response.IsSuccessStatusCode)
                     {
                         m_Error = (int)response.StatusCode + " " + response.ReasonPhrase;
@@ -102,20 +83,13 @@ namespace UnityEngine
         /// <summary>Null when the request succeeded.</summary>
         public string error
         {
-            get { return m_Done ? m_Error : null; }
+            get { return m_Error; }
         }
 
+        /// <summary>The answer's body (empty until it is done).</summary>
         public string text
         {
-            get
-            {
-                if (!m_Done)
-                {
-                    return string.Empty;
-                }
-                string s = Encoding.UTF8.GetString(m_Bytes);
-                return s.Length > 0 && s[0] == '\uFEFF' ? s.Substring(1) : s;
-            }
+            get { return m_Text; }
         }
 
         /// <summary>Like Unity: UTF-8, space as '+', other reserved and non-ASCII bytes as lower-case %xx.</summary>
@@ -144,6 +118,5 @@ namespace UnityEngine
             }
             return sb.ToString();
         }
-
     }
 }
