@@ -115,7 +115,6 @@ namespace GameServer
                             player.playerName = request["playerName"].ToString();
                         }
                         JsonData result = new JsonData();
-                        result["country"] = "中国";
                         result["playerName"] = player.playerName;
                         result["contextID"] = playerID;
                         result["username"] = playerID;
