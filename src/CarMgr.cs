@@ -33,7 +33,9 @@ public class CarMgr
         m_PlayerCar = CreateCar("PlayerCar", Global.gPlayerData.iCurUsedCarId, startPos, false);
         if (RaceMgr.Inst.isAIMode)
         {
-            CarAILevelDesc aiLevelDesc = Game.TableMgr.GetInstance().GetCarAILevelDesc(Global.gPlayerData.IMatchMapLevel);
+            // AI车的等级表与正在进行的比赛关卡同ID
+            RoadDesc roadDesc = ((MapCreatorGroup)RaceMgr.Inst.CurRaceMode.MapCreator).CurRoadDesc;
+            CarAILevelDesc aiLevelDesc = Game.TableMgr.GetInstance().GetCarAILevelDesc(roadDesc.ID);
             for (int i = 0; i < cfg_AICarNum; i++)
             {
                 // 左右交替排在玩家车两侧

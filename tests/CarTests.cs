@@ -144,6 +144,8 @@ public class CarTests
     public void AIMatch_CreatesAICarsThatDrive_AndTurnAfterRoadContactBeforeATurn()
     {
         TestGame.Boot();
+        // A player past match 1 replays it: the AI cars come from match 1's own level row.
+        Global.gPlayerData.IMatchMapLevel = 2;
         RaceMgr.Inst.StartAIMatch(1);
         Assert.NotNull(GameObject.Find("AICar1").GetComponent<CarAIControl>());
         Assert.Null(GameObject.Find("AICar2"));
