@@ -14,7 +14,7 @@ public class AppLog : MonoBehaviour {
     private const int cfg_AID = 0;
     private const string cfg_Name = "qmpy3d";
     private const string cfg_ChannelID = "Main";
-    private const string cfg_ClassName = "com.quararix.ads.unitysdk.Unity2Android";
+    public const string cfg_ClassName = "com.quararix.ads.unitysdk.Unity2Android";
 
     /// <summary>
     /// Creates one persistent host object; repeated calls do nothing once g_Instance exists.

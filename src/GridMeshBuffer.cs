@@ -15,10 +15,6 @@ public class GridMeshBuffer
     /// </summary>
     private List<KeyValuePair<string, RoadItem>> m_UsedList = new List<KeyValuePair<string, RoadItem>>();
 
-    public GridMeshBuffer()
-    {
-    }
-
     public RoadItem GetGrid(string name)
     {
         RoadItem road = null;

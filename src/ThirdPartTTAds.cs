@@ -4,12 +4,10 @@ namespace Advertisements
 {
     /// <summary>
     /// The ad SDK's host, registered once on the loading object; its SDK side is started on the
-    /// Android side.
+    /// Android side, through the same bridge class as AppLog.
     /// </summary>
     public class ThirdPartTTAds : MonoBehaviour
     {
-        private const string cfg_ClassName = "com.quararix.ads.unitysdk.Unity2Android";
-
         private static ThirdPartTTAds g_Instance;
 
         public static void Init(Transform trans)
@@ -22,7 +20,7 @@ namespace Advertisements
             if (trans != null)
             {
                 g_Instance = trans.gameObject.AddMissingComponent<ThirdPartTTAds>();
-                new AndroidJavaObject(cfg_ClassName).Call("InitTTAds");
+                new AndroidJavaObject(AppLog.cfg_ClassName).Call("InitTTAds");
             }
         }
     }
