@@ -6,9 +6,6 @@ public class CarControl : MonoBehaviour
 {
     // 起步加速时间
     const float cfg_StartUpTime = 1.0f;
-    // 跳板起跳的竖直速度与重力
-    const float cfg_SpringboardSpeed = 8.0f;
-    const float cfg_Gravity = 20.0f;
     // 掉到此高度以下判定死亡
     const float cfg_DieHeight = -10.0f;
 
@@ -32,10 +29,6 @@ public class CarControl : MonoBehaviour
     bool m_bTurning = false;
     float m_fTurnTime;
     Vector3 m_TurnTargetDir;
-
-    // 飞行
-    float m_fFlySpeedY;
-    float m_fGroundY;
 
     CarBuff m_CarBuff = new CarBuff();
     CarRaceTime m_RaceTime = new CarRaceTime();
@@ -77,7 +70,7 @@ public class CarControl : MonoBehaviour
     {
         get
         {
-            return m_fCurMoveSpeed;
+            return Mathf.Min(m_fCurMoveSpeed, MaxSpeed);
         }
     }
 
@@ -107,7 +100,7 @@ public class CarControl : MonoBehaviour
         }
     }
 
-    // 玩家车的速度不超过 CarMgr.PlayerCarMaxSpeed（0 为不限）
+    // 玩家车的速度不超过当前的 CarMgr.PlayerCarMaxSpeed（0 为不限），上限升降时随之升降
     float MaxSpeed
     {
         get
@@ -164,9 +157,6 @@ public class CarControl : MonoBehaviour
             case CarState.DriftRight:
                 EnterDriftRightState();
                 break;
-            case CarState.Springboard:
-                EnterSpringboardState();
-                break;
             case CarState.Die:
                 EnterDieState();
                 break;
@@ -213,27 +203,13 @@ public class CarControl : MonoBehaviour
         {
             m_CarBuff.Simulate(deltaTime, ref m_fCurMoveSpeed, ref m_CurMoveDir);
             SimulateTurn(deltaTime);
-            m_fCurMoveSpeed = Mathf.Min(m_fCurMoveSpeed, MaxSpeed);
 
-            Vector3 vPos = m_Trans.position + m_CurMoveDir.normalized * m_fCurMoveSpeed * deltaTime;
-            if (isFly)
-            {
-                vPos.y += m_fFlySpeedY * deltaTime;
-                m_fFlySpeedY -= cfg_Gravity * deltaTime;
-            }
-            m_Trans.position = vPos;
+            m_Trans.position += m_CurMoveDir.normalized * CurMoveSpeed * deltaTime;
             FaceMoveDir();
 
             foreach (CarWheel wheel in m_Wheels)
             {
-                wheel.UpdateSpeed(m_fCurMoveSpeed);
-            }
-
-            if (isFly && m_fFlySpeedY < 0 && vPos.y <= m_fGroundY)
-            {
-                vPos.y = m_fGroundY;
-                m_Trans.position = vPos;
-                SetState(CarState.Move);
+                wheel.UpdateSpeed(CurMoveSpeed);
             }
         }
 
@@ -291,13 +267,6 @@ public class CarControl : MonoBehaviour
     protected virtual void EnterDriftRightState()
     {
         StartTurn(vRightDir);
-    }
-
-    protected virtual void EnterSpringboardState()
-    {
-        m_fGroundY = m_Trans.position.y;
-        m_fFlySpeedY = cfg_SpringboardSpeed;
-        SetState(CarState.Fly);
     }
 
     protected virtual void EnterFinishState()

@@ -27,7 +27,7 @@ public class BackendTests
         }
     }
 
-    private static JsonData Login(string id)
+    internal static JsonData Login(string id)
     {
         JsonData request = new JsonData();
         request["opType"] = "LOGIN";

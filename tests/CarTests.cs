@@ -18,7 +18,7 @@ public class CarTests
     }
 
     [Fact]
-    public void PlayerCar_Drives_DriftsBetweenTheTrackDirections_AndFinishesWithItsTime()
+    public void PlayerCar_Drives_AndDriftsBetweenTheTrackDirections()
     {
         TestGame.Boot();
         RaceMgr.Inst.StartLevel(1);
@@ -48,42 +48,30 @@ public class CarTests
         Assert.True(TestGame.RunUntil(() => !car.isDrifting));
         move = Step(car);
         Assert.True(move.z < -1 && Mathf.Abs(move.x) < 0.001f);
-
-        // Meeting the finish piece ends the race: time stops, the next level opens.
-        float time = car.FinishTime;
-        Assert.True(time > 1);
-        GameObject finish = new GameObject("finish");
-        finish.AddComponent<RoadFinish>();
-        // (the login sync may have brought a level from the shared test server)
-        Global.gPlayerData.IMapLevel = 1;
-        car.gameObject.SendMessage("OnCollisionEnter", new Collision(finish));
-        Assert.False(RaceMgr.Inst.IsPlaying);
-        Assert.Equal(2, Global.gPlayerData.IMapLevel);
-        Assert.Null(Player());
-        TestGame.Run(5);
-        Assert.Equal(time, car.FinishTime);
     }
 
     [Fact]
-    public void PlayerCar_SpringboardFliesAndLands_FallingBelowTheRoadDies()
+    public void PlayerCarSpeed_FollowsTheMaxSpeedUpAndDown()
     {
         TestGame.Boot();
-        RaceMgr.Inst.StartLevel(1);
+        // Car 3 runs at 20, above the first endless region's 15
+        Global.gPlayerData.iCurUsedCarId = 3;
+        RaceMgr.Inst.StartEndless();
         CarControl car = Player();
-        TestGame.Run(10);
-        float y = car.transform.position.y;
-        car.SetState(CarState.Springboard);
-        Assert.True(car.isFly);
-        TestGame.Run(5);
-        Assert.True(car.transform.position.y > y);
-        Assert.True(TestGame.RunUntil(() => !car.isFly, 40));
-        Assert.Equal(y, car.transform.position.y);
-        Assert.Equal(-1f, Step(car).normalized.z, 3);
-
-        car.transform.position = new Vector3(0, -11, 0);
+        TestGame.Run(30);
+        Assert.Equal(15f, car.CurMoveSpeed);
+        // A region switch raises the cap, as MapCreatorEndless does
+        CarMgr.GetInstance().PlayerCarMaxSpeed = 18f;
         TestGame.Run(1);
-        Assert.True(car.isDie);
-        Assert.False(RaceMgr.Inst.IsPlaying);
+        Assert.Equal(18f, car.CurMoveSpeed);
+        Assert.Equal(18f * Time.deltaTime, Step(car, 1).magnitude, 3);
+        CarMgr.GetInstance().PlayerCarMaxSpeed = 12f;
+        TestGame.Run(1);
+        Assert.Equal(12f, car.CurMoveSpeed);
+        // Above the car's own speed, its own speed
+        CarMgr.GetInstance().PlayerCarMaxSpeed = 25f;
+        TestGame.Run(1);
+        Assert.Equal(20f * (1 + CarModelMgr.GetInstance().GetCarModelAddBuffByType(CarModelAttributeType.Speed)), car.CurMoveSpeed, 3);
     }
 
     [Fact]

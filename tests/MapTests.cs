@@ -139,18 +139,7 @@ public class MapTests
 
     static JsonData ServerRecord(string id)
     {
-        JsonData request = new JsonData();
-        request["opType"] = "LOGIN";
-        request["playerID"] = id;
-        request["gameID"] = "YOUR_GAME_ID";
-        System.Collections.ArrayList sign = Encryption.getEncryptionResults(request.ToJson());
-        request["timestamp"] = sign[0].ToString();
-        request["signature"] = sign[1].ToString();
-        using (System.Net.Http.HttpClient client = new System.Net.Http.HttpClient())
-        {
-            string answer = client.PostAsync(TestGame.ServerUrl + "/miniGameFB/option.do", new System.Net.Http.StringContent(request.ToJson())).Result.Content.ReadAsStringAsync().Result;
-            return JsonMapper.ToObject(answer)["result"]["roledata"];
-        }
+        return BackendTests.Login(id)["roledata"];
     }
 
     static void LetUploadThrough()
@@ -176,9 +165,16 @@ public class MapTests
         // The player's car meets the finish piece
         RaceMgr.Inst.StartLevel(1);
         GameObject finish = RaceMgr.Inst.RoadGrids.Last().roadTrans.gameObject;
+        CarControl car = CarMgr.GetInstance().PlayerCar;
+        TestGame.Run(30);
         LetUploadThrough();
-        CarMgr.GetInstance().PlayerCar.gameObject.SendMessage("OnCollisionEnter", new Collision(finish));
+        car.gameObject.SendMessage("OnCollisionEnter", new Collision(finish));
         TestGame.RunUntil(() => !RaceMgr.Inst.IsPlaying, 5);
+        // The race time stops
+        float time = car.FinishTime;
+        Assert.True(time > 0.9f);
+        TestGame.Run(5);
+        Assert.Equal(time, car.FinishTime);
         Assert.Equal(2, data.IMapLevel);
         Assert.Equal(2, Saved().IMapLevel);
         Assert.True(TestGame.RunUntil(() => ServerRecord(id)["mapLevel"].ToString() == "2"));

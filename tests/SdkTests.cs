@@ -80,7 +80,7 @@ public class SdkTests
         AndroidJavaObject.Calls.Clear();
         TestGame.Boot();
         Assert.Contains(TalkingDataGA.Events, e => e.Key == "first_start_loading");
-        Assert.Contains(AndroidJavaObject.Calls, c => c.Contains("InitAppLog(") && c.Contains("qmpy3d"));
+        Assert.Contains(AndroidJavaObject.Calls, c => c.Contains(".InitAppLog(0, ") && c.EndsWith(", Main)"));
         Assert.Contains(AndroidJavaObject.Calls, c => c.Contains("OnAppLogEvent(first_start_loading"));
 
         CarModelMgr models = CarModelMgr.GetInstance();
