@@ -12,7 +12,7 @@ public class AdsManager : MonoBehaviour
 	public Action onAdResult;
 	public string androidId = "YOUR_ANDROID_GAME_ID";
 	public string iosId = "YOUR_IOS_GAME_ID";
-	string rewardedVideoZone = string.Empty;
+	string rewardedVideoZone = "rewardedVideo";
 	// Use this for initialization
 	void Awake () {
 		if (instance == null)
@@ -21,7 +21,7 @@ public class AdsManager : MonoBehaviour
 		}
 	}
 	void Start () {
-		Advertisement.Initialize (androidId);
+		Advertisement.Initialize (SystemInfo.platform == RuntimePlatform.IPhonePlayer ? iosId : androidId);
 	}
 	
 	// Update is called once per frame
@@ -52,15 +52,14 @@ public class AdsManager : MonoBehaviour
 	public void ShowRewardedAds()
 	{
 			Debug.Log("show Unity Rewarded ads video");
-			if (Advertisement.IsReady())
+			if (Advertisement.IsReady(rewardedVideoZone))
 			{
-				Advertisement.Show(new ShowOptions()
+				Advertisement.Show(rewardedVideoZone, new ShowOptions()
 				{
 					resultCallback = result => 
 					{
-						// Runs for every show result, whether finished, skipped or failed, because
-						// result is never checked.
-						if (onAdResult != null)
+						// Only a finished ad gives the reward.
+						if (result == ShowResult.Finished && onAdResult != null)
 						{
 							onAdResult();
 						}
@@ -79,13 +78,13 @@ public class AdsManager : MonoBehaviour
 	public void ShowRewardedAds(Action callback)
 	{
 		Debug.Log("show Unity Rewarded ads video");
-		if (Advertisement.IsReady())
+		if (Advertisement.IsReady(rewardedVideoZone))
 		{
-			Advertisement.Show(new ShowOptions()
+			Advertisement.Show(rewardedVideoZone, new ShowOptions()
 			{
 				resultCallback = result => 
 				{
-					if (callback != null)
+					if (result == ShowResult.Finished && callback != null)
 					{
 						callback();
 					}

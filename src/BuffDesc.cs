@@ -95,8 +95,8 @@ public class BuffDesc
 			}
 			else
 			{
-				// Stopping happens one call after time runs out, and that call leaves Speed and
-				// MoveDir untouched.
+				// A speed buff stops one call after time runs out, and that call leaves Speed
+				// untouched.
 				fChangeTime = 0;
 				m_bRunning = false;
 			}
@@ -108,7 +108,7 @@ public class BuffDesc
 		// Only reached while fChangeTime > 0, so fTotalChangeTime is positive; 10 to 20 over 2
 		// seconds at 0.1-second steps adds 0.5.
 		float fSpeedAdd = (fDescSpeed - fStartSpeed) / fTotalChangeTime * fDeltaTime;
-		if( Mathf.Abs(Speed - fDescSpeed) <= fSpeedAdd)
+		if( Mathf.Abs(Speed - fDescSpeed) <= Mathf.Abs(fSpeedAdd))
 		{
 			FinishSpeed(ref Speed);
 		}
@@ -120,7 +120,15 @@ public class BuffDesc
 
 	private void SimulateDir(float fDeltaTime,ref Vector3 vDir )
 	{
-		vDir += (vDescMoveDir-vStartMoveDir)/fTotalChangeTime*fDeltaTime;
+		// The last step lands on the target instead of passing it.
+		if (fChangeTime <= 0)
+		{
+			FinishMoveDir(ref vDir);
+		}
+		else
+		{
+			vDir += (vDescMoveDir-vStartMoveDir)/fTotalChangeTime*fDeltaTime;
+		}
 	}
 
 	private void SimulatePingPongSpeed( float fDeltaTime, ref float Speed )

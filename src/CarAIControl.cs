@@ -494,6 +494,11 @@ public class CarAIControl : CarControl
         {
             return new Vector3(0.0f, 0.0f, -1.0f);
         }
+        else if (_dir.x == 0)
+        {
+            // The limit of the division below for a heading along -z.
+            return new Vector3(-1.0f, 0.0f, 0.0f);
+        }
         else
         {
             return new Vector3(-_dir.z / _dir.x, 0.0f, 1.0f).normalized;

@@ -91,10 +91,10 @@ public class CarModelMgr
                         }
                     }
                 }
-                if (isNetStatic)
-                {
-                    EventManager.Trigger("UpdateOpenCarModel");
-                }
+            }
+            if (isNetStatic)
+            {
+                EventManager.Trigger("UpdateOpenCarModel");
             }
 
             // Uploads model data after every call, whether or not anything changed.
@@ -240,8 +240,7 @@ public class CarModelMgr
     }
 
     /// <summary>
-    /// Unlocks at most one model of the type per call. It returns true whenever a qualifying or
-    /// already owned model exists, even if nothing new was added.
+    /// Unlocks at most one model of the type per call. It returns true when a model was unlocked.
     /// </summary>
     public bool JudgeOpenCarModel(CarModelOpenType type)
     {
@@ -463,8 +462,8 @@ public class CarModelMgr
     }
 
     /// <summary>
-    /// Returns the first descriptor of this type, in table order, that the value reaches or the
-    /// player owns. Otherwise it returns a new empty descriptor.
+    /// Returns the first descriptor of this type, in table order, that the value reaches and the
+    /// player does not own yet. Otherwise it returns a new empty descriptor.
     /// </summary>
     private CarModelDesc JudgeLoginGetCarModel(CarModelOpenType type, int openCondition)
     {
@@ -474,12 +473,9 @@ public class CarModelMgr
         for (int i = 0; i < descList.Count; i++)
         {
 
-            if (openCondition < descList[i].openValue)
+            if (openCondition < descList[i].openValue || dic.ContainsKey(descList[i].id))
             {
-                if (!dic.ContainsKey(descList[i].id))
-                {
-                    continue;
-                }
+                continue;
             }
             desc = descList[i];
             break;

@@ -8,8 +8,9 @@ using LitJson;
 public static class Encryption
 {
     /// <summary>
-    /// data must be a JSON object. Its top-level values, the key and the Unix-seconds timestamp are
-    /// sorted ordinally, joined and hashed with SHA-1, so field order does not change the sign.
+    /// data must be a JSON object. Its top-level values (objects and arrays as JSON text), the key and
+    /// the Unix-seconds timestamp are sorted ordinally, joined and hashed with SHA-1, so field order
+    /// does not change the sign.
     /// Returns [timestamp, sign].
     /// </summary>
     public static ArrayList getEncryptionResults(string data)
@@ -27,7 +28,7 @@ public static class Encryption
             // Null values are left out of the signed string.
             if (pair != null)
             {
-                if (pair.IsObject)
+                if (pair.IsObject || pair.IsArray)
                 {
                     jsonString = JsonMapper.ToJson(pair);
                 }
@@ -54,7 +55,11 @@ public static class Encryption
     public static string Sha1(this string str)
     {
         byte[] bytes = Encoding.UTF8.GetBytes(str);
-        byte[] result = SHA1.Create().ComputeHash(bytes);
+        byte[] result;
+        using (SHA1 sha1 = SHA1.Create())
+        {
+            result = sha1.ComputeHash(bytes);
+        }
         // 这里必须按照这种方式转化成字符串，如果用string默认的toString方式将会出错
         StringBuilder sb = new StringBuilder();
         foreach (byte b in result)

@@ -146,8 +146,6 @@ public class MapCreatorGroup:MapCreatorBase
             {
                 float distanceX = lastGrid.length + gridGap;
                 float distanceZ = (lastGrid.width - grid.length) / 2;
-                // This cursor shift runs once per MeshRenderer, so a finish piece with several
-                // renderers moves further each time.
                 _posZ -= (lastGrid.dir == E_MapGridDir.Forward ? distanceX : distanceZ);
                 _posX -= (lastGrid.dir == E_MapGridDir.Forward ? distanceZ : distanceX);
 
@@ -163,6 +161,7 @@ public class MapCreatorGroup:MapCreatorBase
                     road.transform.eulerAngles = new Vector3(0, 90f, 0);
                     road.transform.position = new Vector3(_posX , lastGrid.liftHeight, _posZ);
                 }
+                break;
             }
         }
     }

@@ -18,9 +18,9 @@ public class SceneObjEffect : MonoBehaviour {
         if (m_fDelayTime > 0)
         {
             m_fDelayTime -= Time.deltaTime;
-            // The object hides once the timer drops below zero. It is then left negative, so
+            // The object hides once the timer reaches zero. It is then left at zero or below, so
             // isFree reports it reusable.
-            if (m_fDelayTime < 0)
+            if (m_fDelayTime <= 0)
             {
                 gameObject.SetActive(false);
             }

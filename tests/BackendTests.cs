@@ -188,11 +188,11 @@ public class BackendTests
     [Fact]
     public void SignatureIsSha1OfSortedValuesKeyAndTimestamp()
     {
-        ArrayList result = Encryption.getEncryptionResults("{\"b\":\"x\",\"a\":10,\"c\":null,\"d\":true}");
+        ArrayList result = Encryption.getEncryptionResults("{\"b\":\"x\",\"a\":10,\"c\":null,\"d\":true,\"e\":[1,\"y\"]}");
         string timestamp = result[0].ToString();
         long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
         Assert.InRange(long.Parse(timestamp), now - 5, now + 5);
-        List<string> parts = new List<string> { "x", "10", "True", "YOUR_SIGN_KEY", timestamp };
+        List<string> parts = new List<string> { "x", "10", "True", "[1,\"y\"]", "YOUR_SIGN_KEY", timestamp };
         parts.Sort(string.CompareOrdinal);
         string expected = Convert.ToHexString(SHA1.HashData(Encoding.UTF8.GetBytes(string.Concat(parts)))).ToLowerInvariant();
         Assert.Equal(expected, result[1].ToString());

@@ -57,6 +57,15 @@ public class CarModelTests
         Assert.All(cells.Skip(count), c => Assert.True(c.state == 2 && c.info == null));
         Assert.Equal(data.CarModelDataDic.Keys.OrderBy(k => k), cells.Where(c => c.state == 0).Select(c => c.info.ID).OrderBy(k => k));
         Assert.Equal(count - 3, cells.Count(c => c.state == 1));
+
+        // A second player-level model opens at its own level beside the owned first one.
+        CarModelDesc second = Row(6);
+        second.id = count + 1;
+        second.openValue += 5;
+        Game.TableMgr.GetInstance().GetCarModelDescList().Add(second);
+        data.iPlayerLv = second.openValue;
+        Assert.True(mgr.JudgeOpenCarModel(CarModelOpenType.Type06));
+        Assert.Contains(second.id, data.CarModelDataDic.Keys);
     }
 
     [Fact]

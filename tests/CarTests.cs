@@ -153,6 +153,10 @@ public class CarTests
         float z = ai.transform.position.z;
         Assert.InRange(z, grids[last + 1].GetPosZ() - grids[last + 1].width, grids[last + 1].GetPosZ());
 
+        // A drift circle's side for a heading straight along -z.
+        System.Reflection.MethodInfo vertical = typeof(CarAIControl).GetMethod("GetVerticalDir", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+        Assert.Equal(new Vector3(-1, 0, 0), (Vector3)vertical.Invoke(ai, new object[] { new Vector3(0, 0, -1) }));
+
         // Below y -10 an AI car dies and hides; the race goes on.
         ai.transform.position = new Vector3(0, -11, 0);
         TestGame.Run(1);

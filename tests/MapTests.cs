@@ -39,6 +39,10 @@ public class MapTests
     public void LevelMapIsLaidFromTheTablesWithTurnsAndFinish_AndTakenDown()
     {
         TestGame.Boot();
+        // A finish piece of two meshes is placed once.
+        GameObject part = new GameObject("part");
+        part.AddComponent<MeshRenderer>();
+        part.transform.parent = Resources.Load<GameObject>("Road/zhongdian").transform;
         RaceMgr.Inst.StartLevel(1);
         MapCreatorBase map = RaceMgr.Inst.CurRaceMode.MapCreator;
         List<MapGrid> grids = RaceMgr.Inst.RoadGrids;

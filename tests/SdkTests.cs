@@ -12,16 +12,32 @@ using Xunit;
 public class SdkTests
 {
     [Fact]
-    public void AdsManager_InitialisesReportsReady_AndShownAdsCallBack()
+    public void AdsManager_InitialisesReportsReady_AndOnlyAFinishedRewardedAdCallsBack()
     {
         TestGame.Boot();
         AdsManager ads = AdsManager.instance;
         Assert.True(ads.GetRewardedUnityAdsReady());
         int results = 0;
         ads.onAdResult = () => results++;
-        ads.ShowRewardedAds();
-        ads.ShowRewardedAds(() => results += 10);
+        TextWriter console = System.Console.Out;
+        StringWriter log = new StringWriter();
+        System.Console.SetOut(log);
+        try
+        {
+            ads.ShowRewardedAds();
+            ads.ShowRewardedAds(() => results += 10);
+            // A skipped or failed ad gives no reward.
+            UnityEngine.Advertisements.Advertisement.NextResult = UnityEngine.Advertisements.ShowResult.Skipped;
+            ads.ShowRewardedAds();
+            UnityEngine.Advertisements.Advertisement.NextResult = UnityEngine.Advertisements.ShowResult.Failed;
+            ads.ShowRewardedAds(() => results += 10);
+        }
+        finally
+        {
+            System.Console.SetOut(console);
+        }
         Assert.Equal(11, results);
+        Assert.Equal(4, Regex.Matches(log.ToString(), @"Advertisement\.Show\(rewardedVideo\)").Count);
     }
 
     [Fact]
