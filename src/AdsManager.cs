@@ -34,7 +34,6 @@ public class AdsManager : MonoBehaviour
 	// Know whether Unity Ads is ready or not !
 	public bool GetRewardedUnityAdsReady()
 	{
-		rewardedVideoZone = "rewardedVideo";
 		if(Advertisement.IsReady(rewardedVideoZone))
 		{
 			return true;

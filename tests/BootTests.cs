@@ -69,10 +69,7 @@ public class BootTests
         TestGame.Boot();
         File.WriteAllText(Path.Combine(Application.persistentDataPath, "PlayerData.json"), "{\"iPlayerLv\":7,\"CarModelDataDic\":");
         TalkingDataGA.Events.Clear();
-        TextWriter console = Console.Out;
-        StringWriter log = new StringWriter();
-        Console.SetOut(log);
-        try
+        string log = TestGame.CaptureLog(() =>
         {
             // The loading scene with isDebug ticked, so Debugger.Log writes.
             EngineLoop.Reset();
@@ -82,12 +79,8 @@ public class BootTests
             scene.SetActive(true);
             new GameObject("AdsManager").AddComponent<AdsManager>();
             Assert.True(TestGame.RunUntil(() => LoadingMgr.Inst.IsLoadCompleteScene));
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
-        Assert.Contains("readPlayerData Error=", log.ToString());
+        });
+        Assert.Contains("readPlayerData Error=", log);
         Assert.Equal(1, Global.gPlayerData.iPlayerLv);
         Assert.NotNull(Global.gPlayerData.CarModelDataDic);
         Assert.Contains(TalkingDataGA.Events, e => e.Key == "first_start_loading");

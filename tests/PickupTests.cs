@@ -104,19 +104,9 @@ public class PickupTests
         TestGame.Boot();
         RaceMgr.Inst.StartEndless();
         SceneObjCoin pad = Build(Row(6), CarMgr.GetInstance().PlayerCar.transform);
-        System.IO.StringWriter log = new System.IO.StringWriter();
-        System.IO.TextWriter stdout = System.Console.Out;
-        System.Console.SetOut(log);
-        try
-        {
-            TestGame.Run(20);
-        }
-        finally
-        {
-            System.Console.SetOut(stdout);
-        }
+        string log = TestGame.CaptureLog(() => TestGame.Run(20));
         Assert.True(pad.IsWorking);
-        Assert.DoesNotContain("Exception", log.ToString());
+        Assert.DoesNotContain("Exception", log);
     }
 
     static SceneObjCoin Build(SceneObjDesc desc, Transform car, params Vector3[] items)

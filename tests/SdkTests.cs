@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
+using UnityEngine.Advertisements;
 using Xunit;
 
 /// <summary>
@@ -19,25 +20,18 @@ public class SdkTests
         Assert.True(ads.GetRewardedUnityAdsReady());
         int results = 0;
         ads.onAdResult = () => results++;
-        TextWriter console = System.Console.Out;
-        StringWriter log = new StringWriter();
-        System.Console.SetOut(log);
-        try
+        string log = TestGame.CaptureLog(() =>
         {
             ads.ShowRewardedAds();
             ads.ShowRewardedAds(() => results += 10);
             // A skipped or failed ad gives no reward.
-            UnityEngine.Advertisements.Advertisement.NextResult = UnityEngine.Advertisements.ShowResult.Skipped;
+            Advertisement.NextResult = ShowResult.Skipped;
             ads.ShowRewardedAds();
-            UnityEngine.Advertisements.Advertisement.NextResult = UnityEngine.Advertisements.ShowResult.Failed;
+            Advertisement.NextResult = ShowResult.Failed;
             ads.ShowRewardedAds(() => results += 10);
-        }
-        finally
-        {
-            System.Console.SetOut(console);
-        }
+        });
         Assert.Equal(11, results);
-        Assert.Equal(4, Regex.Matches(log.ToString(), @"Advertisement\.Show\(rewardedVideo\)").Count);
+        Assert.Equal(4, Regex.Matches(log, @"Advertisement\.Show\(rewardedVideo\)").Count);
     }
 
     [Fact]

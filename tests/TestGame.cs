@@ -91,4 +91,21 @@ public static class TestGame
         }
         return condition();
     }
+
+    /// <summary>Runs the steps and returns what they wrote to the console.</summary>
+    public static string CaptureLog(Action steps)
+    {
+        TextWriter console = Console.Out;
+        StringWriter log = new StringWriter();
+        Console.SetOut(log);
+        try
+        {
+            steps();
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        return log.ToString();
+    }
 }
