@@ -139,7 +139,7 @@ public class ThirdPartNotifacation : MonoBehaviour
 
             // Any country value other than the exact string "中国" becomes "其他". If the key is
             // absent, g_Country is left unchanged.
-            if (js["result"].Contains("country"))
+            if (js["result"].ContainsKey("country"))
             {
                 string country = js["result"]["country"].ToString();
                 if (country == "中国")
@@ -152,34 +152,34 @@ public class ThirdPartNotifacation : MonoBehaviour
                 }
             }
 
-            if (js["result"].Contains("playerName"))
+            if (js["result"].ContainsKey("playerName"))
             {
                 string playerName = js["result"]["playerName"].ToString();
                 RegObjTemp.result.playerName = playerName;
                 Global.gPlayerData.sPlayerName = playerName;
             }
 
-            if (js["result"].Contains("contextID"))
+            if (js["result"].ContainsKey("contextID"))
             {
                 string contextID = js["result"]["contextID"].ToString();
                 RegObjTemp.result.contextID = contextID;
                 Global.gPlayerData.sPlayerID = contextID;
             }
 
-            if (js["result"].Contains("offLineTime"))
+            if (js["result"].ContainsKey("offLineTime"))
             {
                 int offLineTime = Util.Str2Int(js["result"]["offLineTime"].ToString());
                 RegObjTemp.result.offLineTime = offLineTime;
             }
 
-            if (js["result"].Contains("username"))
+            if (js["result"].ContainsKey("username"))
             {
                 string username = js["result"]["username"].ToString();
                 RegObjTemp.result.username = username;
             }
 
             //签到数据
-            if (js["result"].Contains("sign"))
+            if (js["result"].ContainsKey("sign"))
             {
                 int sign = Util.Str2Int(js["result"]["sign"].ToString());
                 // Only the value 1 counts as signed in, and listeners are told to refresh right
@@ -189,89 +189,89 @@ public class ThirdPartNotifacation : MonoBehaviour
                 EventManager.Trigger("RefreshSignState");
             }
             
-            if (js["result"].Contains("roledata"))
+            if (js["result"].ContainsKey("roledata"))
             {
                 // The role data is turned back into text and parsed again to give a separate
                 // JsonData to read from.
                 string jsonRoleData = js["result"]["roledata"].ToJson();
                 LitJson.JsonData js2 = LitJson.JsonMapper.ToObject(jsonRoleData);
                 PlayerServerData pS = new PlayerServerData();
-                if (js2.Contains("distanceMax"))
+                if (js2.ContainsKey("distanceMax"))
                 {
                     float distanceMax = Util.Str2Float(js2["distanceMax"].ToString());
                     pS.distanceMax = distanceMax;
                 }
-                if (js2.Contains("playerLevel"))
+                if (js2.ContainsKey("playerLevel"))
                 {
                     int playerLevel = Util.Str2Int(js2["playerLevel"].ToString());
                     pS.playerLevel = playerLevel;
                 }
-                if (js2.Contains("taskInfoList"))
+                if (js2.ContainsKey("taskInfoList"))
                 {
                     // taskInfoList, carInfoList, carBuyNumList and carModelDataList are stored as
                     // strings, not as parsed structures.
                     string taskInfoList = js2["taskInfoList"].ToString();
                     pS.taskInfoList = taskInfoList;
                 }
-                if (js2.Contains("carReducePriceLevel"))
+                if (js2.ContainsKey("carReducePriceLevel"))
                 {
                     int carReducePriceLevel = Util.Str2Int(js2["carReducePriceLevel"].ToString());
                     pS.carReducePriceLevel = carReducePriceLevel;
                 }
-                if (js2.Contains("maxLockedCarId"))
+                if (js2.ContainsKey("maxLockedCarId"))
                 {
                     int maxLockedCarId = Util.Str2Int(js2["maxLockedCarId"].ToString());
                     pS.maxLockedCarId = maxLockedCarId;
                 }
                 
-                if (js2.Contains("fiveEarningTime"))
+                if (js2.ContainsKey("fiveEarningTime"))
                 {
                     int fiveEarningTime = Util.Str2Int(js2["fiveEarningTime"].ToString());
                     pS.fiveEarningTime = fiveEarningTime;
                 }
-                if (js2.Contains("carInfoList"))
+                if (js2.ContainsKey("carInfoList"))
                 {
                     JsonData carInfoList = js2["carInfoList"];
                     pS.carInfoList = carInfoList.ToString();
                 }
                 
-                if (js2.Contains("carAddBuffLevel"))
+                if (js2.ContainsKey("carAddBuffLevel"))
                 {
                     int levelAddPar = Util.Str2Int(js2["carAddBuffLevel"].ToString());
                     pS.carAddBuffLevel = levelAddPar;
                 }
 
-                if (js2.Contains("mapLevel"))
+                if (js2.ContainsKey("mapLevel"))
                 {
                     int mapLevel = Util.Str2Int(js2["mapLevel"].ToString());
                     pS.mapLevel = mapLevel;
                 }
 
-                if (js2.Contains("matchMapLevel"))
+                if (js2.ContainsKey("matchMapLevel"))
                 {
                     int matchMapLevel = Util.Str2Int(js2["matchMapLevel"].ToString());
                     pS.matchMapLevel = matchMapLevel;
                 }
 
-                if (js2.Contains("diamond"))
+                if (js2.ContainsKey("diamond"))
                 {
                     int diamond = Util.Str2Int(js2["diamond"].ToString());
                     pS.diamond = diamond;
                 }
 
-                if (js2.Contains("adCoin"))
+                if (js2.ContainsKey("adCoin"))
                 {
                     int adCoin = Util.Str2Int(js2["adCoin"].ToString());
                     pS.adCoin = adCoin;
                 }
 
-                if (js2.Contains("join_count"))
+                if (js2.ContainsKey("join_count"))
                 {
                     int join_count = Util.Str2Int(js2["join_count"].ToString());
                     pS.join_count = join_count;
                 }
 
-                if (js2.Contains("join_state"))
+                if (js2.ContainsKey("join_state"))
                 {
                     int join_state = Util.Str2Int(js2["join_state"].ToString());
                     // join_state goes straight to UniWebViewMgr and is never stored in
@@ -279,13 +279,13 @@ public class ThirdPartNotifacation : MonoBehaviour
                     UniWebViewMgr.GetInstance().join_state = join_state;
                 }
 
-                if (js2.Contains("spinFreeNum"))
+                if (js2.ContainsKey("spinFreeNum"))
                 {
                     int free = Util.Str2Int(js2["spinFreeNum"].ToString());
                     pS.spinFreeNum = free;
                 }
 
-                if (js2.Contains("event"))
+                if (js2.ContainsKey("event"))
                 {
                     int isopen = Util.Str2Int(js2["event"].ToString());
                     pS.eventOpen = isopen;
@@ -294,41 +294,41 @@ public class ThirdPartNotifacation : MonoBehaviour
                     UniWebViewMgr.GetInstance().IsOpen = isopen == 1;
                 }
 
-                if (js2.Contains("distanceRaceNum"))
+                if (js2.ContainsKey("distanceRaceNum"))
                 {
                     int distanceRaceNum = Util.Str2Int(js2["distanceRaceNum"].ToString());
                     pS.distanceRaceNum = distanceRaceNum;
                 }
 
-                if (js2.Contains("money"))
+                if (js2.ContainsKey("money"))
                 {
                     string money = js2["money"].ToString();
                     pS.money = money;
                 }
 
-                if (js2.Contains("twoSpeedTime"))
+                if (js2.ContainsKey("twoSpeedTime"))
                 {
                     int twoSpeedTime = Util.Str2Int(js2["twoSpeedTime"].ToString());
                     pS.twoSpeedTime = twoSpeedTime;
                 }
 
-                if (js2.Contains("carBuyNumList"))
+                if (js2.ContainsKey("carBuyNumList"))
                 {
                     string carBuyNumList = js2["carBuyNumList"].ToString();
                     pS.carBuyNumList = carBuyNumList;
                 }
 
-                if (js2.Contains("parkingPlace"))
+                if (js2.ContainsKey("parkingPlace"))
                 {
                     int parkingPlace = Util.Str2Int(js2["parkingPlace"].ToString());
                     pS.parkingPlace = parkingPlace;
                 }
-                if (js2.Contains("carModelUseId"))
+                if (js2.ContainsKey("carModelUseId"))
                 {
                     int carModelUseId = Util.Str2Int(js2["carModelUseId"].ToString());
                     pS.carModelUseId = carModelUseId;
                 }
-                if (js2.Contains("carModelDataList"))
+                if (js2.ContainsKey("carModelDataList"))
                 {
                     JsonData carModelDataList = js2["carModelDataList"];
                     pS.carModelDataList = carModelDataList.ToString();
