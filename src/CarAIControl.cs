@@ -108,7 +108,7 @@ public class CarAIControl : CarControl
     {
         if (m_eAIState == CarAIState.Wait)
         {
-            if ((int)eState != (int)CarState.Springboard)
+            if (eState != CarState.Springboard)
             {
                 return;
             }

@@ -453,9 +453,8 @@ public class CarModelMgr
 
     private void InitGetCarModel()
     {
-        // Assumes Type01 to Type07 are numbered 1 to 7. Type08 unlocks through
-        // UpdateCarModelVideoNum.
-        for (int i = 1; i <= 7; i++)
+        // Type01 to Type07 are numbered in a row. Type08 unlocks through UpdateCarModelVideoNum.
+        for (int i = (int)CarModelOpenType.Type01; i <= (int)CarModelOpenType.Type07; i++)
         {
             JudgeOpenCarModel((CarModelOpenType)i);
         }

@@ -859,7 +859,7 @@ public class ServerMgr
         long curTicks = System.DateTime.Now.Ticks;
         // DateTime ticks are 100 ns each, so dividing by 10,000,000 gives whole seconds. A gap of
         // 65 s, for example, is 650,000,000 ticks, which becomes 65 and passes the 60 s check.
-        long curIntervalTime = (curTicks - m_CurSendTime) / (1000 * 1000 * 10);
+        long curIntervalTime = (curTicks - m_CurSendTime) / TimeSpan.TicksPerSecond;
         Debugger.Log("curIntervalTime=" + curIntervalTime);
         // A negative gap means the clock went backwards since the last send, so it is let through
         // rather than blocking uploads. Sends within 60 s of the last one are dropped and never
@@ -930,7 +930,7 @@ public class ServerMgr
         long curTicks = System.DateTime.Now.Ticks;
         // Same throttle as SendHttpToServer, and it shares m_CurSendTime. A full upload and a
         // single-field upload therefore block each other for 60 s.
-        long curIntervalTime = (curTicks - m_CurSendTime) / (1000 * 1000 * 10);//以秒为单位
+        long curIntervalTime = (curTicks - m_CurSendTime) / TimeSpan.TicksPerSecond;//以秒为单位
         Debugger.Log("curIntervalTime=" + curIntervalTime);
         if (curIntervalTime < 0 || curIntervalTime > m_SendIntervalTime)
         {
@@ -951,7 +951,7 @@ public class ServerMgr
             int maxPlane = Game.TableMgr.GetInstance().GetUserLevelDataDesc(Global.gPlayerData.iPlayerLv).max_plane;
             data["parkingPlace"] = maxPlane;
             data["sync"] = "true";
-            data["distanceMax"] = (double)Global.gPlayerData.iMaxEndlessDistance;
+            data["distanceMax"] = Global.gPlayerData.iMaxEndlessDistance;
             data["distanceRaceNum"] = Global.gPlayerData.iCurEndlessNum;
             data["spinFreeNum"] = Global.gPlayerData.SpinRewardNum;
             data["mapLevel"] = Global.gPlayerData.IMapLevel;
