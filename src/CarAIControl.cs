@@ -282,7 +282,7 @@ public class CarAIControl : CarControl
         {
             RoadDesc roaddesc = ((MapCreatorGroup)RaceMgr.Inst.CurRaceMode.MapCreator).CurRoadDesc;
             m_BuffSpeedAddParam = roaddesc.speedAddPercent;
-            m_BUffSpeedSubParam = roaddesc.speedSubPercent;
+            m_BuffSpeedSubParam = roaddesc.speedSubPercent;
         }
     }
 
@@ -462,27 +462,27 @@ public class CarAIControl : CarControl
         return false;
     }
 
-    float CalcDriftRadian(Vector3 vCirCle, Vector3 vStart, Vector3 vCur)
+    float CalcDriftRadian(Vector3 vCircle, Vector3 vStart, Vector3 vCur)
     {
-        vCirCle.y = vStart.y = vCur.y = 0;
-        return Mathf.Acos(Vector3.Dot((vStart - vCirCle).normalized, (vCur - vCirCle).normalized));
+        vCircle.y = vStart.y = vCur.y = 0;
+        return Mathf.Acos(Vector3.Dot((vStart - vCircle).normalized, (vCur - vCircle).normalized));
     }
 
-    Vector3 CalcTargetPos(bool driftRight, Vector3 vCirCleLast, Vector3 vCirCleCur, Vector3 vLastStart, Vector3 vCur)
+    Vector3 CalcTargetPos(bool driftRight, Vector3 vCircleLast, Vector3 vCircleCur, Vector3 vLastStart, Vector3 vCur)
     {
-        float fRidian = CalcDriftRadian(vCirCleLast, vLastStart, vCur);
+        float fRadian = CalcDriftRadian(vCircleLast, vLastStart, vCur);
 
         Vector3 vTargetPos = Vector3.zero;
-        float fRaius = Vector3.Distance(vCirCleLast, vLastStart);
+        float fRadius = Vector3.Distance(vCircleLast, vLastStart);
         if (driftRight)
         {
-            vTargetPos.x = vCirCleCur.x + fRaius * Mathf.Cos(fRidian);
-            vTargetPos.z = vCirCleCur.z - fRaius * Mathf.Sin(fRidian);
+            vTargetPos.x = vCircleCur.x + fRadius * Mathf.Cos(fRadian);
+            vTargetPos.z = vCircleCur.z - fRadius * Mathf.Sin(fRadian);
         }
         else
         {
-            vTargetPos.x = vCirCleCur.x - fRaius * Mathf.Sin(fRidian);
-            vTargetPos.z = vCirCleCur.z + fRaius * Mathf.Cos(fRidian);
+            vTargetPos.x = vCircleCur.x - fRadius * Mathf.Sin(fRadian);
+            vTargetPos.z = vCircleCur.z + fRadius * Mathf.Cos(fRadian);
         }
 
         return vTargetPos;

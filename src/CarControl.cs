@@ -18,7 +18,7 @@ public class CarControl : MonoBehaviour
     protected CarState m_eState = CarState.Invalid;
     // 加速带、减速带的效果系数
     protected float m_BuffSpeedAddParam = 1.0f;
-    protected float m_BUffSpeedSubParam = 1.0f;
+    protected float m_BuffSpeedSubParam = 1.0f;
 
     int m_CarId;
     float m_fMoveSpeed;
@@ -245,7 +245,7 @@ public class CarControl : MonoBehaviour
 
         if (coin != null && coin.Desc.Type == 4)
         {
-            float fAddSpeed = coin.AddSpeed * (coin.AddSpeed >= 0 ? m_BuffSpeedAddParam : m_BUffSpeedSubParam);
+            float fAddSpeed = coin.AddSpeed * (coin.AddSpeed >= 0 ? m_BuffSpeedAddParam : m_BuffSpeedSubParam);
             m_CarBuff.AddBuff(CarBuffType.PingPongSpeed, coin.AddTime, m_fMoveSpeed, Mathf.Min(m_fMoveSpeed + fAddSpeed, MaxSpeed), coin.KeepTime);
         }
     }
@@ -284,7 +284,7 @@ public class CarControl : MonoBehaviour
         m_fMoveSpeed = desc.speed;
         m_fDriftControl = desc.drift;
         m_BuffSpeedAddParam = 1.0f;
-        m_BUffSpeedSubParam = 1.0f;
+        m_BuffSpeedSubParam = 1.0f;
         if (!isAI)
         {
             // 车模属性加成只作用于玩家的车

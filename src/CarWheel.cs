@@ -3,7 +3,7 @@ using UnityEngine;
 public class CarWheel : MonoBehaviour
 {
     private float m_fTurnSpeed;
-    private bool isTuring = false;
+    private bool isTurning = false;
     private Transform m_Trans;
     private CarWheelType eType;
 
@@ -36,18 +36,18 @@ public class CarWheel : MonoBehaviour
 
     public void StartTurn()
     {
-        isTuring = true;
+        isTurning = true;
     }
 
     public void StopTurn()
     {
-        isTuring = false;
+        isTurning = false;
     }
 
     private void Update()
     {
         // Init must run first because it sets m_Trans.
-        if (isTuring)
+        if (isTurning)
         {
             m_Trans.Rotate(m_fTurnSpeed * Time.deltaTime, 0, 0, Space.Self);
         }

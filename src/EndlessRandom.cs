@@ -32,7 +32,7 @@ public class EndlessRandom
     /// <summary>
     /// 根据当前里程确定区域 并按权重随机一个组块ID
     /// </summary>
-    public int CreateGoupId(float length)
+    public int CreateGroupId(float length)
     {
         while (length >= m_RegionEnd)
         {

@@ -251,7 +251,7 @@ public abstract class MapCreatorBase
                 }
             }
             // The height comes from the previous grid's liftHeight, not from this grid.
-            grid.SetPositon(_posX, _posZ, lastGrid.liftHeight);
+            grid.SetPosition(_posX, _posZ, lastGrid.liftHeight);
             if (road != null)
             {
                 road.transform.position = grid.position();
@@ -349,12 +349,12 @@ public abstract class MapCreatorBase
     /// </summary>
     private void ResetMap()
     {
-        DestoryMapRoot();
+        DestroyMapRoot();
     }
     /// <summary>
     /// 销毁单个网格根节点
     /// </summary>
-    protected void DestoryMapRoot()
+    protected void DestroyMapRoot()
     {
         _gridBuffer.FreeAll();
     }

@@ -180,7 +180,7 @@ public class MapCreatorEndless : MapCreatorBase
     private void CreateGroupInfo()
     {
         List<MapGrid> mapGrids = mapInfo != null ? mapInfo.mapGrids : new List<MapGrid>();
-        var groupId = endlessRandom.CreateGoupId(CurTotalLength);
+        var groupId = endlessRandom.CreateGroupId(CurTotalLength);
         var regionId = endlessRandom.GetRegionId();
         var skyColor = endlessRandom.GetRegionColor(CurStyle);
         var weather = endlessRandom.GetRegionWeather(CurStyle);
@@ -193,19 +193,19 @@ public class MapCreatorEndless : MapCreatorBase
             maxSpeed = endlessRandom.GetRegionSpeed();
             //赋值路面颜色
             var skyColorDesc = Game.TableMgr.GetInstance().GetSceneColorDesc(skyColor);
-            var GounrdColor = new Color(skyColorDesc.groundR / 255f, skyColorDesc.groundG / 255f, skyColorDesc.groundB / 255f);
-            RaceMgr.Inst.CurRaceMode.ChangeBottomColor(GounrdColor);
+            var GroundColor = new Color(skyColorDesc.groundR / 255f, skyColorDesc.groundG / 255f, skyColorDesc.groundB / 255f);
+            RaceMgr.Inst.CurRaceMode.ChangeBottomColor(GroundColor);
         }
         else if (CurEndlessIndex != regionId)
         {
             var skyColorDesc = Game.TableMgr.GetInstance().GetSceneColorDesc(skyColor);
             Vector4 TargetSkyColor = new Vector4(skyColorDesc.R / 255f, skyColorDesc.G / 255f, skyColorDesc.B / 255f);
-            Color TargetGounrdColor = new Color(skyColorDesc.groundR / 255f, skyColorDesc.groundG / 255f, skyColorDesc.groundB / 255f);
+            Color TargetGroundColor = new Color(skyColorDesc.groundR / 255f, skyColorDesc.groundG / 255f, skyColorDesc.groundB / 255f);
             mapInfo.SetRoadTexture(skyColor);
             //切换颜色具体处理在ChangeSkyColor函数中处理
             nextRegionList.Enqueue(new KeyValuePair<int, RegionTriggerData>(
                 //切换后地图区域 触发的距离
-                (int)endlessRandom.GetLastRange(), new RegionTriggerData(TargetSkyColor, TargetGounrdColor, weather, endlessRandom.GetRegionSpeed())));
+                (int)endlessRandom.GetLastRange(), new RegionTriggerData(TargetSkyColor, TargetGroundColor, weather, endlessRandom.GetRegionSpeed())));
 
         }
         // Updated after the comparison above, so the next group compares against this region.

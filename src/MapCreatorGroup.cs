@@ -96,7 +96,7 @@ public class MapCreatorGroup:MapCreatorBase
         WeatherMgr.GetInstance().ResetWeather();
         FogMgr.GetInstance().CloseFog();
         SceneObjMgr.GetInstance().Finish();
-        DestoryMapRoot();
+        DestroyMapRoot();
         if (backtoMain)
         {
             PageMgr.ShowPage<UIGameMain>();

@@ -68,7 +68,7 @@ public class MapGrid
         return m_Position.z;
     }
 
-    public void SetPositon(float x, float z, float liftHeight)
+    public void SetPosition(float x, float z, float liftHeight)
     {
         m_Position = new Vector3(x, liftHeight, z);
     }

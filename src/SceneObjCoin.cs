@@ -191,7 +191,7 @@ public class SceneObjCoin : MonoBehaviour
         }
     }
 
-    void TriggetEvent(int index)
+    void TriggerEvent(int index)
     {
         switch (m_desc.Type)
         {
@@ -255,7 +255,7 @@ public class SceneObjCoin : MonoBehaviour
                 }
                 else if (!isStaticObj && CalcDissqrMagnitude(i) <= m_desc.Dis * m_desc.Dis)
                 {
-                    TriggetEvent(i);
+                    TriggerEvent(i);
                     // A collected item is hidden by scaling it to zero, and IsItemEnable treats
                     // any scale x of zero or less as gone, so the item is skipped on later frames.
                     EnableItem(false, i);

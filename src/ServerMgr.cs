@@ -883,8 +883,8 @@ public class ServerMgr
                 // The payload is signed first without timestamp and signature. The two results are
                 // then written into the same object, and the whole thing is serialized a second
                 // time for sending.
-                string orginstr = JsonMapper.ToJson(data);
-                System.Collections.ArrayList myArray = Encryption.getEncryptionResults(orginstr);
+                string originStr = JsonMapper.ToJson(data);
+                System.Collections.ArrayList myArray = Encryption.getEncryptionResults(originStr);
                 data.timestamp = myArray[0].ToString();
                 data.signature = myArray[1].ToString();
                 string sendJson = JsonMapper.ToJson(data);
@@ -1034,8 +1034,8 @@ public class ServerMgr
 
             try
             {
-                string orginstr = data.ToJson();
-                System.Collections.ArrayList myArray = Encryption.getEncryptionResults(orginstr);
+                string originStr = data.ToJson();
+                System.Collections.ArrayList myArray = Encryption.getEncryptionResults(originStr);
                 data["timestamp"] = myArray[0].ToString();
                 data["signature"] = myArray[1].ToString();
                 string sendJson = data.ToJson();

@@ -17,8 +17,8 @@ public class ThirdPartNotifacation : MonoBehaviour
         private static ThirdPartNotifacation g_Notice;
         private const string m_cfg_CNTokenUrl = "https://appgame.example/miniGameFB/";
         private const string m_cfg_TestCNTokenUrl = "http://test-game.example:8080/miniGameFB/";
-        private const string cleckurl = "http://test-game.example:8080/miniGameFB/clear.do";
-        private const string GameObjectID = "YOUR_GAME_ID";
+        private const string clearUrl = "http://test-game.example:8080/miniGameFB/clear.do";
+        private const string GameID = "YOUR_GAME_ID";
         private static string cfg_TokenUrl;
         private bool tokenSent = true;
         private static string option = "option.do";
@@ -37,7 +37,7 @@ public class ThirdPartNotifacation : MonoBehaviour
             // This path uses the analytics device id as playerID, while every other request uses
             // SystemInfo.deviceUniqueIdentifier.
             JsonDataClass["playerID"] = TalkingDataGA.GetDeviceId();
-            JsonDataClass["gameID"] = GameObjectID;
+            JsonDataClass["gameID"] = GameID;
             // sync is a JSON string here, but SendChipNum and GetOffLineTime send a JSON boolean,
             // and the signed text differs between the two forms.
             JsonDataClass["sync"] = "false";
@@ -99,7 +99,7 @@ public class ThirdPartNotifacation : MonoBehaviour
                 sync = "true",
                 playerID = SystemInfo.deviceUniqueIdentifier,
                 playerName = Application.installerName,
-                gameID = GameObjectID,
+                gameID = GameID,
                 os = "android",
                 device = SystemInfo.deviceModel + "/" + Screen.width + "*" + Screen.height,
                 token = string.Empty,
@@ -371,7 +371,7 @@ public class ThirdPartNotifacation : MonoBehaviour
             // sync is a boolean here, not the string form used by other requests.
             JsonDataClass["sync"] = false;
             JsonDataClass["playerID"] = SystemInfo.deviceUniqueIdentifier;
-            JsonDataClass["gameID"] = GameObjectID;
+            JsonDataClass["gameID"] = GameID;
             JsonDataClass["join_count"] = join_count;      // int      剩余机会
             JsonDataClass["join_state"] = join_state;        // int      0. 未完成 1.已完成
 
@@ -402,7 +402,7 @@ public class ThirdPartNotifacation : MonoBehaviour
             JsonDataClass["opType"] = "CALLBACK";
             JsonDataClass["sync"] = true;
             JsonDataClass["playerID"] = SystemInfo.deviceUniqueIdentifier;
-            JsonDataClass["gameID"] = GameObjectID;
+            JsonDataClass["gameID"] = GameID;
 
             try
             {
@@ -431,7 +431,7 @@ public class ThirdPartNotifacation : MonoBehaviour
             header["Content-Type"] = "application/json";
             JsonData JsonDataClass = new JsonData();
             JsonDataClass["playerID"] = SystemInfo.deviceUniqueIdentifier;
-            JsonDataClass["gameID"] = GameObjectID;
+            JsonDataClass["gameID"] = GameID;
 
             try
             {
@@ -441,7 +441,7 @@ public class ThirdPartNotifacation : MonoBehaviour
                 JsonDataClass["signature"] = cm[1].ToString();
                 string Json_str = JsonDataClass.ToJson();
                 Debugger.Log("SendJson:" + Json_str);
-                HttpTool.GetInstance().Post(cleckurl, Encoding.Default.GetBytes(Json_str), SuccessCallback ?? OnHttpBack, ErrorCallBack ?? OnHttpFail, header);
+                HttpTool.GetInstance().Post(clearUrl, Encoding.Default.GetBytes(Json_str), SuccessCallback ?? OnHttpBack, ErrorCallBack ?? OnHttpFail, header);
             }
             catch (Exception e)
             {
@@ -459,7 +459,7 @@ public class ThirdPartNotifacation : MonoBehaviour
             header["Content-Type"] = "application/json";
             JsonData JsonDataClass = new JsonData();
             JsonDataClass["playerID"] = SystemInfo.deviceUniqueIdentifier;
-            JsonDataClass["gameID"] = GameObjectID;
+            JsonDataClass["gameID"] = GameID;
 
             try
             {
@@ -488,7 +488,7 @@ public class ThirdPartNotifacation : MonoBehaviour
             // The enum's integer value is sent, so changing the RankType numbering changes what
             // the server receives.
             JsonDataClass["type"] = (int)type;
-            JsonDataClass["gameID"] = GameObjectID;
+            JsonDataClass["gameID"] = GameID;
             JsonDataClass["sync"] = "true";
             try
             {
@@ -526,7 +526,7 @@ public class ThirdPartNotifacation : MonoBehaviour
                 opType = "SIGN",
                 playerID = SystemInfo.deviceUniqueIdentifier,
                 sync = "true",
-                gameID = GameObjectID,
+                gameID = GameID,
                 sign = isSign?("1"):("0")
             };
 
@@ -556,7 +556,7 @@ public class ThirdPartNotifacation : MonoBehaviour
                 opType = "RENAME",
                 playerID = SystemInfo.deviceUniqueIdentifier,
                 sync = "false",
-                gameID = GameObjectID,
+                gameID = GameID,
                 playerName=name
             };
 
