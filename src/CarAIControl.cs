@@ -568,11 +568,11 @@ public struct CarAILevelDesc
         }
 
         RandomDict.Clear();
-        string[] Sz1 = szRandom.Split(';');
-        if(Sz1 != null && Sz1.Length > 0)
+        string[] szPairs = szRandom.Split(';');
+        if(szPairs != null && szPairs.Length > 0)
         {
 
-            foreach(var it in Sz1)
+            foreach(var it in szPairs)
             {
                 string[] factor = it.Split(',');
                 if(factor != null && factor.Length == 2)

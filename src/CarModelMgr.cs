@@ -47,7 +47,7 @@ public class CarModelMgr
         // third call.
         if (m_UICarModelDataList != null)
         {
-            bool isNetStatic = false;
+            bool hasOpenModel = false;
             for (int i = 0; i < m_UICarModelDataList.Count; i++)
             {
                 List<CarModelData> list = m_UICarModelDataList[i];
@@ -86,13 +86,13 @@ public class CarModelMgr
                             // can fire without a new unlock.
                             if (carModelData.info.VideoNum == -1)
                             {
-                                isNetStatic = true;
+                                hasOpenModel = true;
                             }
                         }
                     }
                 }
             }
-            if (isNetStatic)
+            if (hasOpenModel)
             {
                 EventManager.Trigger("UpdateOpenCarModel");
             }
@@ -464,7 +464,7 @@ public class CarModelMgr
     /// Returns the first descriptor of this type, in table order, that the value reaches and the
     /// player does not own yet. Otherwise it returns a new empty descriptor.
     /// </summary>
-    private CarModelDesc JudgeLoginGetCarModel(CarModelOpenType type, int openCondition)
+    private CarModelDesc JudgeLoginGetCarModel(CarModelOpenType type, int value)
     {
         CarModelDesc desc = new CarModelDesc();
         Dictionary<int, CarModelInfo> dic = Global.gPlayerData.CarModelDataDic;
@@ -472,7 +472,7 @@ public class CarModelMgr
         for (int i = 0; i < descList.Count; i++)
         {
 
-            if (openCondition < descList[i].openValue || dic.ContainsKey(descList[i].id))
+            if (value < descList[i].openValue || dic.ContainsKey(descList[i].id))
             {
                 continue;
             }
@@ -531,7 +531,7 @@ public class CarModelMgr
     /// </summary>
     public bool JudgeOpenCarModel()
     {
-        bool isNetStatic = false;
+        bool hasOpenModel = false;
         Dictionary<int,CarModelInfo> dic = Global.gPlayerData.CarModelDataDic;
         if (dic.Count > 0)
         {
@@ -539,11 +539,11 @@ public class CarModelMgr
             {
                 if (pair.Value.VideoNum <= 0)
                 {
-                    isNetStatic = true;
+                    hasOpenModel = true;
                     break;
                 }
             }
         }
-        return isNetStatic;
+        return hasOpenModel;
     }
 }

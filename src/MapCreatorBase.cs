@@ -385,9 +385,9 @@ public abstract class MapCreatorBase
                 mat.SetTexture("_MainTex", texture);
                 // Wraps into a 12-unit texture period. Example: Z 30 gives (30 % 12) / 12 = 0.5.
                 // The V offset also subtracts scaleX.
-                float xx = (curUvZ % Grid_Texture_Width) / Grid_Texture_Width;
-                float yy = (curUvX % Grid_Texture_Width) / Grid_Texture_Width - grid.scaleX;
-                mat.mainTextureOffset = new Vector2(xx, yy);
+                float offsetX = (curUvZ % Grid_Texture_Width) / Grid_Texture_Width;
+                float offsetY = (curUvX % Grid_Texture_Width) / Grid_Texture_Width - grid.scaleX;
+                mat.mainTextureOffset = new Vector2(offsetX, offsetY);
                 mat.mainTextureScale = new Vector2(grid.scaleZ, grid.scaleX);
             }
         }

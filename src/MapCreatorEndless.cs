@@ -261,12 +261,12 @@ public class MapCreatorEndless : MapCreatorBase
         // distance is more than 10 past the last change; otherwise it waits.
         if (CarMgr.GetInstance().GetCurRunLength() > lengthNow && lengthNow > LastChangeWeatherMiles + 10f)
         {
-            var val = nextRegionList.Dequeue();
-            LastChangeWeatherMiles = val.Key;
-            var regionTriggerData = val.Value;
-            WeatherMgr.GetInstance().ChangeWeather(val.Value.weather, regionTriggerData.skyColor, true);
+            var nextRegion = nextRegionList.Dequeue();
+            LastChangeWeatherMiles = nextRegion.Key;
+            var regionTriggerData = nextRegion.Value;
+            WeatherMgr.GetInstance().ChangeWeather(regionTriggerData.weather, regionTriggerData.skyColor, true);
             mapInfo.skyColor = regionTriggerData.skyColor;
-            mapInfo.weather = val.Value.weather;
+            mapInfo.weather = regionTriggerData.weather;
             CarMgr.GetInstance().PlayerCarMaxSpeed = regionTriggerData.maxSpeed;
             RaceMgr.Inst.CurRaceMode.ChangeBottomColor(regionTriggerData.GroundColor);
         }

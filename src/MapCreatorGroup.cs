@@ -243,9 +243,9 @@ public class MapCreatorGroup:MapCreatorBase
         if (m_SceneBottom == null)
             return;
         var skyColorDesc = Game.TableMgr.GetInstance().GetSceneColorDesc(sceneColor);
-        MeshRenderer m_SceneMesh = m_SceneBottom.GetComponentInChildren<MeshRenderer>();
-        if (m_SceneMesh != null)
-            m_SceneMesh.material.SetColor("_Color", new Color(skyColorDesc.groundR / 255f, skyColorDesc.groundG / 255f, skyColorDesc.groundB / 255f, 0));
+        MeshRenderer sceneMesh = m_SceneBottom.GetComponentInChildren<MeshRenderer>();
+        if (sceneMesh != null)
+            sceneMesh.material.SetColor("_Color", new Color(skyColorDesc.groundR / 255f, skyColorDesc.groundG / 255f, skyColorDesc.groundB / 255f, 0));
     }
     #endregion
 }

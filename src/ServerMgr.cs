@@ -94,11 +94,11 @@ public class ServerMgr
 
             // Money travels as a string, because it is sent with ToString("0") and read back
             // through Str2Decimal.
-            decimal od_money = Util.Str2Decimal( ServerData.money);
-            if (od_money != localPlayerData.nOwnMoney)
+            decimal serverMoney = Util.Str2Decimal( ServerData.money);
+            if (serverMoney != localPlayerData.nOwnMoney)
             {
-                localPlayerData.nOwnMoney = od_money;
-                EventManager.Trigger("RefreshOwnMoneyText",od_money, 0m);
+                localPlayerData.nOwnMoney = serverMoney;
+                EventManager.Trigger("RefreshOwnMoneyText",serverMoney, 0m);
             }
         }
         catch(Exception ex)
@@ -271,9 +271,9 @@ public class ServerMgr
                     int taskID = taskInfo.taskID;
                     // complete_condition is expected as "key|total", for example "3|50" gives key
                     // 3 and total 50. A task marked complete has its progress set to total.
-                    string[] ss = taskDesc.complete_condition.Split(new char[] { '|' });
-                    int key = int.Parse(ss[0]);
-                    int totalNum = int.Parse(ss[1]);
+                    string[] conditionParts = taskDesc.complete_condition.Split(new char[] { '|' });
+                    int key = int.Parse(conditionParts[0]);
+                    int totalNum = int.Parse(conditionParts[1]);
                     int currentNum;
 
                     if (taskInfo.isComplate == 1)
@@ -317,9 +317,9 @@ public class ServerMgr
                         TaskDesc taskDesc = TableMgr.GetInstance().GetTaskDesc(items[0]);
 
                         int taskID = items[0];
-                        string[] ss = taskDesc.complete_condition.Split(new char[] { '|' });
-                        int key = int.Parse(ss[0]);
-                        int totalNum = int.Parse(ss[1]);
+                        string[] conditionParts = taskDesc.complete_condition.Split(new char[] { '|' });
+                        int key = int.Parse(conditionParts[0]);
+                        int totalNum = int.Parse(conditionParts[1]);
                         int currentNum;
 
                         if (items[2] == 1)
@@ -503,7 +503,7 @@ public class ServerMgr
         //任务数据
         Dictionary<int, TaskProgressInfo> taskInfoDic = Global.gPlayerData.TaskInfoDic;
         taskInfoList.Clear();
-        string str = "{0};{1};{2};{3}";
+        string taskFormat = "{0};{1};{2};{3}";
         int isGet = 0;
         int isComplate = 0;
         foreach (KeyValuePair<int, TaskProgressInfo> pair in taskInfoDic)
@@ -524,8 +524,8 @@ public class ServerMgr
                     isComplate = 1;
                 }
                 int curNum = pair.Value.currentNum;
-                string str2 = string.Format(str, pair.Key, isGet, isComplate, curNum);
-                sendtaskInfo["taskID"] = str2;
+                string taskValue = string.Format(taskFormat, pair.Key, isGet, isComplate, curNum);
+                sendtaskInfo["taskID"] = taskValue;
                 taskInfoList.Add(sendtaskInfo);
             }
         }
@@ -533,7 +533,7 @@ public class ServerMgr
         data.taskInfoList = task;
         //购买车辆信息
         carBuyNumList.Clear();
-        string str1 = "{0};{1}";
+        string carBuyFormat = "{0};{1}";
         for (int i = 0; i < Global.gPlayerData.buyCarsNum.Length; i++)
         {
             // Unbought cars are skipped. The ID sent is the array index plus one.
@@ -544,8 +544,8 @@ public class ServerMgr
                 int carID = i + 1;
                 int buyNum = Global.gPlayerData.buyCarsNum[i];
 
-                string str2 = string.Format(str1, carID, buyNum);
-                carbuyNum["carID"] = str2;
+                string carBuyValue = string.Format(carBuyFormat, carID, buyNum);
+                carbuyNum["carID"] = carBuyValue;
                 carBuyNumList.Add(carbuyNum);
             }
         }
@@ -687,7 +687,7 @@ public class ServerMgr
             //任务数据
             Dictionary<int, TaskProgressInfo> taskInfoDic = Global.gPlayerData.TaskInfoDic;
             taskInfoList.Clear();
-            string str = "{0};{1};{2};{3}";
+            string taskFormat = "{0};{1};{2};{3}";
             int isGet = 0;
             int isComplate = 0;
             foreach (KeyValuePair<int, TaskProgressInfo> pair in taskInfoDic)
@@ -706,8 +706,8 @@ public class ServerMgr
                         isComplate = 1;
                     }
                     int curNum = pair.Value.currentNum;
-                    string str2 = string.Format(str, pair.Key, isGet, isComplate, curNum);
-                    sendtaskInfo["taskID"] = str2;
+                    string taskValue = string.Format(taskFormat, pair.Key, isGet, isComplate, curNum);
+                    sendtaskInfo["taskID"] = taskValue;
                     taskInfoList.Add(sendtaskInfo);
                 }
             }
@@ -715,7 +715,7 @@ public class ServerMgr
             data.taskInfoList = task;
             //购买车辆信息
             carBuyNumList.Clear();
-            string str1 = "{0};{1}";
+            string carBuyFormat = "{0};{1}";
             for (int i = 0; i < Global.gPlayerData.buyCarsNum.Length; i++)
             {
                 if (Global.gPlayerData.buyCarsNum[i] > 0)
@@ -725,8 +725,8 @@ public class ServerMgr
                     int carID = i + 1;
                     int buyNum = Global.gPlayerData.buyCarsNum[i];
 
-                    string str2 = string.Format(str1, carID, buyNum);
-                    carbuyNum["carID"] = str2;
+                    string carBuyValue = string.Format(carBuyFormat, carID, buyNum);
+                    carbuyNum["carID"] = carBuyValue;
                     carBuyNumList.Add(carbuyNum);
                 }
             }
@@ -884,9 +884,9 @@ public class ServerMgr
                 // then written into the same object, and the whole thing is serialized a second
                 // time for sending.
                 string originStr = JsonMapper.ToJson(data);
-                System.Collections.ArrayList myArray = Encryption.getEncryptionResults(originStr);
-                data.timestamp = myArray[0].ToString();
-                data.signature = myArray[1].ToString();
+                System.Collections.ArrayList encryptionResults = Encryption.getEncryptionResults(originStr);
+                data.timestamp = encryptionResults[0].ToString();
+                data.signature = encryptionResults[1].ToString();
                 string sendJson = JsonMapper.ToJson(data);
                 Debugger.Log("SendHttpToServer-->SendJson:" + sendJson + "-->url=" + m_cfgUrl);
                 HttpTool.GetInstance().Post(m_cfgUrl, 
@@ -959,7 +959,7 @@ public class ServerMgr
             data["maxLockedCarId"] = Global.gPlayerData.iMaxLockedCarId;
                 
             carBuyNumList.Clear();
-            string str1 = "{0};{1}";
+            string carBuyFormat = "{0};{1}";
             for (int i = 0; i < Global.gPlayerData.buyCarsNum.Length; i++)
             {
                 if (Global.gPlayerData.buyCarsNum[i] > 0)
@@ -969,8 +969,8 @@ public class ServerMgr
                     int carID = i + 1;
                     int buyNum = Global.gPlayerData.buyCarsNum[i];
 
-                    string str2 = string.Format(str1, carID, buyNum);
-                    carbuyNum["carID"] = str2;
+                    string carBuyValue = string.Format(carBuyFormat, carID, buyNum);
+                    carbuyNum["carID"] = carBuyValue;
                     carBuyNumList.Add(carbuyNum);
                 }
             }
@@ -983,7 +983,7 @@ public class ServerMgr
 
             Dictionary<int, TaskProgressInfo> taskInfoDic = Global.gPlayerData.TaskInfoDic;
             taskInfoList.Clear();
-            string str = "{0};{1};{2};{3}";
+            string taskFormat = "{0};{1};{2};{3}";
             int isGet = 0;
             int isComplate = 0;
             foreach (KeyValuePair<int, TaskProgressInfo> pair in taskInfoDic)
@@ -1002,8 +1002,8 @@ public class ServerMgr
                         isComplate = 1;
                     }
                     int curNum = pair.Value.currentNum;
-                    string str2 = string.Format(str, pair.Key, isGet, isComplate, curNum);
-                    sendtaskInfo["taskID"] = str2;
+                    string taskValue = string.Format(taskFormat, pair.Key, isGet, isComplate, curNum);
+                    sendtaskInfo["taskID"] = taskValue;
                     taskInfoList.Add(sendtaskInfo);
                 }
             }
@@ -1035,9 +1035,9 @@ public class ServerMgr
             try
             {
                 string originStr = data.ToJson();
-                System.Collections.ArrayList myArray = Encryption.getEncryptionResults(originStr);
-                data["timestamp"] = myArray[0].ToString();
-                data["signature"] = myArray[1].ToString();
+                System.Collections.ArrayList encryptionResults = Encryption.getEncryptionResults(originStr);
+                data["timestamp"] = encryptionResults[0].ToString();
+                data["signature"] = encryptionResults[1].ToString();
                 string sendJson = data.ToJson();
                 Debugger.Log("SendServerAlone-->" + sendJson + "-->url=" + m_cfgUrl);
                 HttpTool.GetInstance().Post(m_cfgUrl, 
@@ -1153,19 +1153,19 @@ public class ServerMgr
                 if (((IDictionary)initJson["result"]["roledata"]).Contains("carAddBuffLevel"))
                 {
                     int carAddBuffLevel = Util.Str2Int(initJson["result"]["roledata"]["carAddBuffLevel"].ToString());
-                    int curAddBufferlevel = ShopMgr.GetInstance().GetBuyMaxLevelItemByType(ShopItemEffectType.Add);
-                    int maxAddBuffLevel = ShopMgr.GetInstance().GetItemIDByLevelAndType(carAddBuffLevel, ShopItemEffectType.Add);
+                    int curAddBuffItemId = ShopMgr.GetInstance().GetBuyMaxLevelItemByType(ShopItemEffectType.Add);
+                    int maxAddBuffItemId = ShopMgr.GetInstance().GetItemIDByLevelAndType(carAddBuffLevel, ShopItemEffectType.Add);
 
                     // The ID of the top item for the server level is compared with the highest
                     // item bought locally, and the items are marked only if they differ.
-                    if (maxAddBuffLevel != curAddBufferlevel)
+                    if (maxAddBuffItemId != curAddBuffItemId)
                     {
                         List<int> addIDList = ShopMgr.GetInstance().GetItemIDListByLevelAndType(carAddBuffLevel, ShopItemEffectType.Add);
                         for (int i = 0; i < addIDList.Count; i++)
                         {
                             Global.gPlayerData.buyItemDic[addIDList[i]] = 1;
                         }
-                        Global.gPlayerData.buyItemDic[maxAddBuffLevel] = 1;
+                        Global.gPlayerData.buyItemDic[maxAddBuffItemId] = 1;
                         EventManager.Trigger("RefreshShopOtherList");
                     }
                 }
@@ -1173,14 +1173,14 @@ public class ServerMgr
                 if (((IDictionary)initJson["result"]["roledata"]).Contains("carReducePriceLevel"))
                 {
                     int carReducePriceLevel = Util.Str2Int(initJson["result"]["roledata"]["carReducePriceLevel"].ToString());
-                    int curReProderLevel = ShopMgr.GetInstance().GetBuyMaxLevelItemByType(ShopItemEffectType.Discount);
-                    int maxReProderLevel = ShopMgr.GetInstance().GetItemIDByLevelAndType(carReducePriceLevel, ShopItemEffectType.Discount);
-                    if (maxReProderLevel != curReProderLevel)
+                    int curDiscountItemId = ShopMgr.GetInstance().GetBuyMaxLevelItemByType(ShopItemEffectType.Discount);
+                    int maxDiscountItemId = ShopMgr.GetInstance().GetItemIDByLevelAndType(carReducePriceLevel, ShopItemEffectType.Discount);
+                    if (maxDiscountItemId != curDiscountItemId)
                     {
-                        List<int> reProdIDList = ShopMgr.GetInstance().GetItemIDListByLevelAndType(carReducePriceLevel, ShopItemEffectType.Discount);
-                        for (int i = 0; i < reProdIDList.Count; i++)
+                        List<int> discountIDList = ShopMgr.GetInstance().GetItemIDListByLevelAndType(carReducePriceLevel, ShopItemEffectType.Discount);
+                        for (int i = 0; i < discountIDList.Count; i++)
                         {
-                            Global.gPlayerData.buyItemDic[reProdIDList[i]] = 1;
+                            Global.gPlayerData.buyItemDic[discountIDList[i]] = 1;
                         }
                         EventManager.Trigger("RefreshShopOtherList");
                     }

@@ -49,9 +49,9 @@ public class ThirdPartNotifacation : MonoBehaviour
                 // afterwards and the object is serialized again, so any field set after this line
                 // is sent unsigned.
                 string send_json = JsonMapper.ToJson(JsonDataClass);
-                ArrayList signature_array = Encryption.getEncryptionResults(send_json);
-                JsonDataClass["timestamp"] = signature_array[0].ToString();
-                JsonDataClass["signature"] = signature_array[1].ToString();
+                ArrayList encryptionResults = Encryption.getEncryptionResults(send_json);
+                JsonDataClass["timestamp"] = encryptionResults[0].ToString();
+                JsonDataClass["signature"] = encryptionResults[1].ToString();
                 string Json_str = JsonMapper.ToJson(JsonDataClass);
                 Debugger.Log("IosDeviceTokenCallBack={0},json={1}", state, Json_str);
                 HttpTool.GetInstance().Post(cfg_TokenUrl + option, Encoding.Default.GetBytes(Json_str), OnHttpBack, OnHttpFail, header);
@@ -93,7 +93,7 @@ public class ThirdPartNotifacation : MonoBehaviour
         {
             Dictionary<string, string> header = new Dictionary<string, string>();
             header["Content-Type"] = "application/json";
-            SendTokenDesc disable_sdd = new SendTokenDesc()
+            SendTokenDesc loginDesc = new SendTokenDesc()
             {
                 opType = "LOGIN",
                 sync = "true",
@@ -108,14 +108,14 @@ public class ThirdPartNotifacation : MonoBehaviour
 
             // Serialized while timestamp and signature are still null, so those fields are part of
             // the text that gets signed.
-            string base_string_out = LitJson.JsonMapper.ToJson(disable_sdd);
+            string base_string_out = LitJson.JsonMapper.ToJson(loginDesc);
             try
             {
-                ArrayList cm = Encryption.getEncryptionResults(base_string_out);
-                disable_sdd.timestamp = cm[0].ToString();
-                disable_sdd.signature = cm[1].ToString();
+                ArrayList encryptionResults = Encryption.getEncryptionResults(base_string_out);
+                loginDesc.timestamp = encryptionResults[0].ToString();
+                loginDesc.signature = encryptionResults[1].ToString();
 
-                string Json_str = LitJson.JsonMapper.ToJson(disable_sdd);
+                string Json_str = LitJson.JsonMapper.ToJson(loginDesc);
                 Debugger.Log("SendJson:" + Json_str + "----cfg_TokenUrl=" + cfg_TokenUrl);
                 HttpTool.GetInstance().Post(cfg_TokenUrl + option, Encoding.Default.GetBytes(Json_str), OnHttpLoginBack, OnHttpLoginFail, header);
             }
@@ -134,8 +134,8 @@ public class ThirdPartNotifacation : MonoBehaviour
         {
             Debugger.Log("OnHttpLoginBack:" + www);
             JsonData js = LitJson.JsonMapper.ToObject(www);
-            TokenDesc RegObjTemp =  new TokenDesc();
-            RegObjTemp.result = new ResultDesc();
+            TokenDesc loginData =  new TokenDesc();
+            loginData.result = new ResultDesc();
 
             // Any country value other than the exact string "中国" becomes "其他". If the key is
             // absent, g_Country is left unchanged.
@@ -155,27 +155,27 @@ public class ThirdPartNotifacation : MonoBehaviour
             if (js["result"].ContainsKey("playerName"))
             {
                 string playerName = js["result"]["playerName"].ToString();
-                RegObjTemp.result.playerName = playerName;
+                loginData.result.playerName = playerName;
                 Global.gPlayerData.sPlayerName = playerName;
             }
 
             if (js["result"].ContainsKey("contextID"))
             {
                 string contextID = js["result"]["contextID"].ToString();
-                RegObjTemp.result.contextID = contextID;
+                loginData.result.contextID = contextID;
                 Global.gPlayerData.sPlayerID = contextID;
             }
 
             if (js["result"].ContainsKey("offLineTime"))
             {
                 int offLineTime = Util.Str2Int(js["result"]["offLineTime"].ToString());
-                RegObjTemp.result.offLineTime = offLineTime;
+                loginData.result.offLineTime = offLineTime;
             }
 
             if (js["result"].ContainsKey("username"))
             {
                 string username = js["result"]["username"].ToString();
-                RegObjTemp.result.username = username;
+                loginData.result.username = username;
             }
 
             //签到数据
@@ -194,153 +194,153 @@ public class ThirdPartNotifacation : MonoBehaviour
                 // The role data is turned back into text and parsed again to give a separate
                 // JsonData to read from.
                 string jsonRoleData = js["result"]["roledata"].ToJson();
-                LitJson.JsonData js2 = LitJson.JsonMapper.ToObject(jsonRoleData);
-                PlayerServerData pS = new PlayerServerData();
-                if (js2.ContainsKey("distanceMax"))
+                LitJson.JsonData roleData = LitJson.JsonMapper.ToObject(jsonRoleData);
+                PlayerServerData serverData = new PlayerServerData();
+                if (roleData.ContainsKey("distanceMax"))
                 {
-                    float distanceMax = Util.Str2Float(js2["distanceMax"].ToString());
-                    pS.distanceMax = distanceMax;
+                    float distanceMax = Util.Str2Float(roleData["distanceMax"].ToString());
+                    serverData.distanceMax = distanceMax;
                 }
-                if (js2.ContainsKey("playerLevel"))
+                if (roleData.ContainsKey("playerLevel"))
                 {
-                    int playerLevel = Util.Str2Int(js2["playerLevel"].ToString());
-                    pS.playerLevel = playerLevel;
+                    int playerLevel = Util.Str2Int(roleData["playerLevel"].ToString());
+                    serverData.playerLevel = playerLevel;
                 }
-                if (js2.ContainsKey("taskInfoList"))
+                if (roleData.ContainsKey("taskInfoList"))
                 {
                     // taskInfoList, carInfoList, carBuyNumList and carModelDataList are stored as
                     // strings, not as parsed structures.
-                    string taskInfoList = js2["taskInfoList"].ToString();
-                    pS.taskInfoList = taskInfoList;
+                    string taskInfoList = roleData["taskInfoList"].ToString();
+                    serverData.taskInfoList = taskInfoList;
                 }
-                if (js2.ContainsKey("carReducePriceLevel"))
+                if (roleData.ContainsKey("carReducePriceLevel"))
                 {
-                    int carReducePriceLevel = Util.Str2Int(js2["carReducePriceLevel"].ToString());
-                    pS.carReducePriceLevel = carReducePriceLevel;
+                    int carReducePriceLevel = Util.Str2Int(roleData["carReducePriceLevel"].ToString());
+                    serverData.carReducePriceLevel = carReducePriceLevel;
                 }
-                if (js2.ContainsKey("maxLockedCarId"))
+                if (roleData.ContainsKey("maxLockedCarId"))
                 {
-                    int maxLockedCarId = Util.Str2Int(js2["maxLockedCarId"].ToString());
-                    pS.maxLockedCarId = maxLockedCarId;
-                }
-                
-                if (js2.ContainsKey("fiveEarningTime"))
-                {
-                    int fiveEarningTime = Util.Str2Int(js2["fiveEarningTime"].ToString());
-                    pS.fiveEarningTime = fiveEarningTime;
-                }
-                if (js2.ContainsKey("carInfoList"))
-                {
-                    JsonData carInfoList = js2["carInfoList"];
-                    pS.carInfoList = carInfoList.ToString();
+                    int maxLockedCarId = Util.Str2Int(roleData["maxLockedCarId"].ToString());
+                    serverData.maxLockedCarId = maxLockedCarId;
                 }
                 
-                if (js2.ContainsKey("carAddBuffLevel"))
+                if (roleData.ContainsKey("fiveEarningTime"))
                 {
-                    int levelAddPar = Util.Str2Int(js2["carAddBuffLevel"].ToString());
-                    pS.carAddBuffLevel = levelAddPar;
+                    int fiveEarningTime = Util.Str2Int(roleData["fiveEarningTime"].ToString());
+                    serverData.fiveEarningTime = fiveEarningTime;
+                }
+                if (roleData.ContainsKey("carInfoList"))
+                {
+                    JsonData carInfoList = roleData["carInfoList"];
+                    serverData.carInfoList = carInfoList.ToString();
+                }
+                
+                if (roleData.ContainsKey("carAddBuffLevel"))
+                {
+                    int levelAddPar = Util.Str2Int(roleData["carAddBuffLevel"].ToString());
+                    serverData.carAddBuffLevel = levelAddPar;
                 }
 
-                if (js2.ContainsKey("mapLevel"))
+                if (roleData.ContainsKey("mapLevel"))
                 {
-                    int mapLevel = Util.Str2Int(js2["mapLevel"].ToString());
-                    pS.mapLevel = mapLevel;
+                    int mapLevel = Util.Str2Int(roleData["mapLevel"].ToString());
+                    serverData.mapLevel = mapLevel;
                 }
 
-                if (js2.ContainsKey("matchMapLevel"))
+                if (roleData.ContainsKey("matchMapLevel"))
                 {
-                    int matchMapLevel = Util.Str2Int(js2["matchMapLevel"].ToString());
-                    pS.matchMapLevel = matchMapLevel;
+                    int matchMapLevel = Util.Str2Int(roleData["matchMapLevel"].ToString());
+                    serverData.matchMapLevel = matchMapLevel;
                 }
 
-                if (js2.ContainsKey("diamond"))
+                if (roleData.ContainsKey("diamond"))
                 {
-                    int diamond = Util.Str2Int(js2["diamond"].ToString());
-                    pS.diamond = diamond;
+                    int diamond = Util.Str2Int(roleData["diamond"].ToString());
+                    serverData.diamond = diamond;
                 }
 
-                if (js2.ContainsKey("adCoin"))
+                if (roleData.ContainsKey("adCoin"))
                 {
-                    int adCoin = Util.Str2Int(js2["adCoin"].ToString());
-                    pS.adCoin = adCoin;
+                    int adCoin = Util.Str2Int(roleData["adCoin"].ToString());
+                    serverData.adCoin = adCoin;
                 }
 
-                if (js2.ContainsKey("join_count"))
+                if (roleData.ContainsKey("join_count"))
                 {
-                    int join_count = Util.Str2Int(js2["join_count"].ToString());
-                    pS.join_count = join_count;
+                    int join_count = Util.Str2Int(roleData["join_count"].ToString());
+                    serverData.join_count = join_count;
                 }
 
-                if (js2.ContainsKey("join_state"))
+                if (roleData.ContainsKey("join_state"))
                 {
-                    int join_state = Util.Str2Int(js2["join_state"].ToString());
+                    int join_state = Util.Str2Int(roleData["join_state"].ToString());
                     // join_state goes straight to UniWebViewMgr and is never stored in
                     // PlayerServerData.
                     UniWebViewMgr.GetInstance().join_state = join_state;
                 }
 
-                if (js2.ContainsKey("spinFreeNum"))
+                if (roleData.ContainsKey("spinFreeNum"))
                 {
-                    int free = Util.Str2Int(js2["spinFreeNum"].ToString());
-                    pS.spinFreeNum = free;
+                    int free = Util.Str2Int(roleData["spinFreeNum"].ToString());
+                    serverData.spinFreeNum = free;
                 }
 
-                if (js2.ContainsKey("event"))
+                if (roleData.ContainsKey("event"))
                 {
-                    int isopen = Util.Str2Int(js2["event"].ToString());
-                    pS.eventOpen = isopen;
+                    int isopen = Util.Str2Int(roleData["event"].ToString());
+                    serverData.eventOpen = isopen;
                     // The event flag is kept as an int in the save data and as a bool (== 1) on
                     // the web view manager.
                     UniWebViewMgr.GetInstance().IsOpen = isopen == 1;
                 }
 
-                if (js2.ContainsKey("distanceRaceNum"))
+                if (roleData.ContainsKey("distanceRaceNum"))
                 {
-                    int distanceRaceNum = Util.Str2Int(js2["distanceRaceNum"].ToString());
-                    pS.distanceRaceNum = distanceRaceNum;
+                    int distanceRaceNum = Util.Str2Int(roleData["distanceRaceNum"].ToString());
+                    serverData.distanceRaceNum = distanceRaceNum;
                 }
 
-                if (js2.ContainsKey("money"))
+                if (roleData.ContainsKey("money"))
                 {
-                    string money = js2["money"].ToString();
-                    pS.money = money;
+                    string money = roleData["money"].ToString();
+                    serverData.money = money;
                 }
 
-                if (js2.ContainsKey("twoSpeedTime"))
+                if (roleData.ContainsKey("twoSpeedTime"))
                 {
-                    int twoSpeedTime = Util.Str2Int(js2["twoSpeedTime"].ToString());
-                    pS.twoSpeedTime = twoSpeedTime;
+                    int twoSpeedTime = Util.Str2Int(roleData["twoSpeedTime"].ToString());
+                    serverData.twoSpeedTime = twoSpeedTime;
                 }
 
-                if (js2.ContainsKey("carBuyNumList"))
+                if (roleData.ContainsKey("carBuyNumList"))
                 {
-                    string carBuyNumList = js2["carBuyNumList"].ToString();
-                    pS.carBuyNumList = carBuyNumList;
+                    string carBuyNumList = roleData["carBuyNumList"].ToString();
+                    serverData.carBuyNumList = carBuyNumList;
                 }
 
-                if (js2.ContainsKey("parkingPlace"))
+                if (roleData.ContainsKey("parkingPlace"))
                 {
-                    int parkingPlace = Util.Str2Int(js2["parkingPlace"].ToString());
-                    pS.parkingPlace = parkingPlace;
+                    int parkingPlace = Util.Str2Int(roleData["parkingPlace"].ToString());
+                    serverData.parkingPlace = parkingPlace;
                 }
-                if (js2.ContainsKey("carModelUseId"))
+                if (roleData.ContainsKey("carModelUseId"))
                 {
-                    int carModelUseId = Util.Str2Int(js2["carModelUseId"].ToString());
-                    pS.carModelUseId = carModelUseId;
+                    int carModelUseId = Util.Str2Int(roleData["carModelUseId"].ToString());
+                    serverData.carModelUseId = carModelUseId;
                 }
-                if (js2.ContainsKey("carModelDataList"))
+                if (roleData.ContainsKey("carModelDataList"))
                 {
-                    JsonData carModelDataList = js2["carModelDataList"];
-                    pS.carModelDataList = carModelDataList.ToString();
+                    JsonData carModelDataList = roleData["carModelDataList"];
+                    serverData.carModelDataList = carModelDataList.ToString();
                 }
                 
-                RegObjTemp.result.roledata = pS;
+                loginData.result.roledata = serverData;
                 // ServerData is replaced only when roledata is present; otherwise the previous
                 // value stays.
-                ServerMgr.GetInstance().ServerData = pS;
+                ServerMgr.GetInstance().ServerData = serverData;
             }
             LoadingMgr.InitAds();
-            ServerMgr.GetInstance().LoginData = RegObjTemp;
+            ServerMgr.GetInstance().LoginData = loginData;
             // The data check runs once, and only after the tables are loaded. If the tables load
             // later, something else has to trigger it.
             if (!ServerMgr.GetInstance().IsJudgeData && ServerMgr.GetInstance().IsLoadingTables)
@@ -378,9 +378,9 @@ public class ThirdPartNotifacation : MonoBehaviour
             try
             {
                 string base_string_out = JsonDataClass.ToJson();
-                ArrayList cm = Encryption.getEncryptionResults(base_string_out);
-                JsonDataClass["timestamp"] = cm[0].ToString();
-                JsonDataClass["signature"] = cm[1].ToString();
+                ArrayList encryptionResults = Encryption.getEncryptionResults(base_string_out);
+                JsonDataClass["timestamp"] = encryptionResults[0].ToString();
+                JsonDataClass["signature"] = encryptionResults[1].ToString();
                 string Json_str = JsonDataClass.ToJson();
                 Debugger.Log("SendJson:{0} url={1}", Json_str, cfg_TokenUrl + option);
                 // A caller's callbacks replace the default loggers; they are not added to them.
@@ -407,9 +407,9 @@ public class ThirdPartNotifacation : MonoBehaviour
             try
             {
                 string base_string_out = JsonDataClass.ToJson();
-                ArrayList cm = Encryption.getEncryptionResults(base_string_out);
-                JsonDataClass["timestamp"] = cm[0].ToString();
-                JsonDataClass["signature"] = cm[1].ToString();
+                ArrayList encryptionResults = Encryption.getEncryptionResults(base_string_out);
+                JsonDataClass["timestamp"] = encryptionResults[0].ToString();
+                JsonDataClass["signature"] = encryptionResults[1].ToString();
                 string Json_str = JsonDataClass.ToJson();
 
                 Debugger.Log("SendJson:{0} url={1}", Json_str, cfg_TokenUrl + option);
@@ -436,9 +436,9 @@ public class ThirdPartNotifacation : MonoBehaviour
             try
             {
                 string base_string_out = JsonDataClass.ToJson();
-                ArrayList cm = Encryption.getEncryptionResults(base_string_out);
-                JsonDataClass["timestamp"] = cm[0].ToString();
-                JsonDataClass["signature"] = cm[1].ToString();
+                ArrayList encryptionResults = Encryption.getEncryptionResults(base_string_out);
+                JsonDataClass["timestamp"] = encryptionResults[0].ToString();
+                JsonDataClass["signature"] = encryptionResults[1].ToString();
                 string Json_str = JsonDataClass.ToJson();
                 Debugger.Log("SendJson:" + Json_str);
                 HttpTool.GetInstance().Post(clearUrl, Encoding.Default.GetBytes(Json_str), SuccessCallback ?? OnHttpBack, ErrorCallBack ?? OnHttpFail, header);
@@ -464,9 +464,9 @@ public class ThirdPartNotifacation : MonoBehaviour
             try
             {
                 string base_string_out = JsonDataClass.ToJson();
-                ArrayList cm = Encryption.getEncryptionResults(base_string_out);
-                JsonDataClass["timestamp"] = cm[0].ToString();
-                JsonDataClass["signature"] = cm[1].ToString();
+                ArrayList encryptionResults = Encryption.getEncryptionResults(base_string_out);
+                JsonDataClass["timestamp"] = encryptionResults[0].ToString();
+                JsonDataClass["signature"] = encryptionResults[1].ToString();
                 string Json_str = JsonDataClass.ToJson();
                 Debugger.Log("SendJson:" + Json_str);
                 HttpTool.GetInstance().Post(cfg_TokenUrl + enter, Encoding.Default.GetBytes(Json_str), SuccessCallback ?? OnHttpBack, ErrorCallBack ?? OnHttpFail, header);
@@ -493,9 +493,9 @@ public class ThirdPartNotifacation : MonoBehaviour
             try
             {
                 string base_string_out = JsonDataClass.ToJson();
-                ArrayList cm = Encryption.getEncryptionResults(base_string_out);
-                JsonDataClass["timestamp"] = cm[0].ToString();
-                JsonDataClass["signature"] = cm[1].ToString();
+                ArrayList encryptionResults = Encryption.getEncryptionResults(base_string_out);
+                JsonDataClass["timestamp"] = encryptionResults[0].ToString();
+                JsonDataClass["signature"] = encryptionResults[1].ToString();
                 string Json_str = JsonDataClass.ToJson();
                 Debugger.Log("SendJson:" + Json_str);
                 HttpTool.GetInstance().Post(cfg_TokenUrl + option, Encoding.Default.GetBytes(Json_str), SuccessCallback ?? OnHttpBack, ErrorCallBack ?? OnHttpFail, header);
@@ -521,7 +521,7 @@ public class ThirdPartNotifacation : MonoBehaviour
         {
             Dictionary<string, string> header = new Dictionary<string, string>();
             header["Content-Type"] = "application/json";
-            SendSignDesc disable_sdd = new SendSignDesc()
+            SendSignDesc signDesc = new SendSignDesc()
             {
                 opType = "SIGN",
                 playerID = SystemInfo.deviceUniqueIdentifier,
@@ -530,14 +530,14 @@ public class ThirdPartNotifacation : MonoBehaviour
                 sign = isSign?("1"):("0")
             };
 
-            string base_string_out = LitJson.JsonMapper.ToJson(disable_sdd);
+            string base_string_out = LitJson.JsonMapper.ToJson(signDesc);
             try
             {
-                ArrayList cm = Encryption.getEncryptionResults(base_string_out);
-                disable_sdd.timestamp = cm[0].ToString();
-                disable_sdd.signature = cm[1].ToString();
+                ArrayList encryptionResults = Encryption.getEncryptionResults(base_string_out);
+                signDesc.timestamp = encryptionResults[0].ToString();
+                signDesc.signature = encryptionResults[1].ToString();
 
-                string Json_str = LitJson.JsonMapper.ToJson(disable_sdd);
+                string Json_str = LitJson.JsonMapper.ToJson(signDesc);
                 Debugger.Log("SendJson:" + Json_str);
                 HttpTool.GetInstance().Post(cfg_TokenUrl + option, Encoding.Default.GetBytes(Json_str), SuccessCallback?? OnHttpBack, ErrorCallBack?? OnHttpFail, header);
             }
@@ -563,9 +563,9 @@ public class ThirdPartNotifacation : MonoBehaviour
             string base_string_out = LitJson.JsonMapper.ToJson(send);
             try
             {
-                ArrayList cm = Encryption.getEncryptionResults(base_string_out);
-                send.timestamp = cm[0].ToString();
-                send.signature = cm[1].ToString();
+                ArrayList encryptionResults = Encryption.getEncryptionResults(base_string_out);
+                send.timestamp = encryptionResults[0].ToString();
+                send.signature = encryptionResults[1].ToString();
                 string Json_str = LitJson.JsonMapper.ToJson(send);
                 // Logs through Debug.Log, unlike the other senders.
                 Debug.Log("SendJson:" + Json_str);
