@@ -142,16 +142,15 @@ public class CarModelMgr
             List<CarModelDesc> descList = Game.TableMgr.GetInstance().GetCarModelDescList();
             // Example: 14 table rows give CeilToInt(14 / 6f) = 3 rows of 6 cells, and the last 4
             // cells are padding.
-            float cnt = pageShowCount;
             //计算表格行数
-            int lineCnt = Mathf.CeilToInt(descList.Count / cnt);
+            int lineCnt = Mathf.CeilToInt(descList.Count / pageShowCount);
             //计算每行的数据
             for (int i = 0; i < lineCnt; i++)
             {
                 List<CarModelData> list = new List<CarModelData>();
-                for (int j = 0; j < cnt; j++)
+                for (int j = 0; j < pageShowCount; j++)
                 {
-                    int index = i * (int)cnt + j;
+                    int index = i * (int)pageShowCount + j;
                     CarModelData data = new CarModelData();
                     if (index < descList.Count)
                     {

@@ -57,9 +57,8 @@ public class DouYinShareMgr
         string hashtag_name = "全民漂移游戏站";
         string video_topic = string.Empty;
         string app_id = "YOUR_APP_ID";
-        string deviceId = string.Empty;
         string game_id = "YOUR_GAME_ID";
-        deviceId = SystemInfo.deviceUniqueIdentifier;  // 游戏自定义设备 ID
+        string deviceId = SystemInfo.deviceUniqueIdentifier;  // 游戏自定义设备 ID
         string queryString = "pages/share/returns/index?from=client_game&game_id={0}&game_device_id={1}&ttgame_showcase_mgr_obj_id=3001&entrance_id=2";
         string returnQueryString = string.Format(queryString, game_id, deviceId);
         // Only the return page query is escaped, so it stays the single start_page value of the

@@ -223,8 +223,7 @@ public abstract class MapCreatorBase
                     {
                         if (grid.aligne == E_MapGridAligne.Right)
                         {
-                            var align_wid = lastGrid.width - grid.width;
-                            _posX -= align_wid;
+                            _posX -= lastGrid.width - grid.width;
                         }
                     }
                 }
@@ -244,8 +243,7 @@ public abstract class MapCreatorBase
                     {
                         if (grid.aligne == E_MapGridAligne.Left)
                         {
-                            var align_len = lastGrid.width - grid.width;
-                            _posZ -= align_len;
+                            _posZ -= lastGrid.width - grid.width;
                         }
                     }
                 }

@@ -274,7 +274,6 @@ public class MapCreatorEndless : MapCreatorBase
 
     private int GetGroupIndex(int gridIndex)
     {
-        var index = mapInfo.mapGrids.FindIndex(p => p.index == gridIndex);
-        return index;
+        return mapInfo.mapGrids.FindIndex(p => p.index == gridIndex);
     }
 }

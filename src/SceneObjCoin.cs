@@ -86,10 +86,8 @@ public class SceneObjCoin : MonoBehaviour
         {
             if (m_Count <= 0)
             {
-                Transform[] trans = GetComponentsInChildren<Transform>(true);
                 m_ItemList.Clear();
-                List<Transform> list = new List<Transform>(trans);
-                foreach (Transform item in list)
+                foreach (Transform item in GetComponentsInChildren<Transform>(true))
                 {
                     // Only children tagged "Player" become pickups or trigger colliders.
                     if (item.tag == cfg_ObjTag)
@@ -276,8 +274,7 @@ public class SceneObjCoin : MonoBehaviour
     Vector3 vCurCarFwd;
     private float CalcCos(int index)
     {
-        float fCos = Vector3.Dot((m_ItemList[index].vPos - vCurCarPos).normalized, vCurCarFwd);
-        return fCos;
+        return Vector3.Dot((m_ItemList[index].vPos - vCurCarPos).normalized, vCurCarFwd);
     }
 
     private bool IsCanCheck
@@ -350,9 +347,7 @@ public class SceneObjCoin : MonoBehaviour
         // every Init; AddMissingComponent keeps this from creating a second collider.
         if (m_Count <= 0)
         {
-            Transform[] trans = GetComponentsInChildren<Transform>(true);
-            List<Transform> list = new List<Transform>(trans);
-            foreach (Transform item in list)
+            foreach (Transform item in GetComponentsInChildren<Transform>(true))
             {
                 if (item.tag == cfg_ObjTag)
                 {

@@ -284,7 +284,7 @@ public class ServerMgr
                     {
                         currentNum = taskInfo.curNum;
                     }
-                    bool isGet = taskInfo.isGet == 1 ? true : false;
+                    bool isGet = taskInfo.isGet == 1;
 
                     // Tasks already in the local dictionary are never overwritten. Only missing
                     // ones are added from the server.
@@ -331,7 +331,7 @@ public class ServerMgr
                             currentNum = items[3];
                         }
 
-                        bool isGet = items[1] == 1 ? true : false;
+                        bool isGet = items[1] == 1;
 
                         if (!Global.gPlayerData.TaskInfoDic.ContainsKey(taskID))
                         {
@@ -475,8 +475,7 @@ public class ServerMgr
         data.adCoin = Global.gPlayerData.iAdCoin;
         data.playerLevel = Global.gPlayerData.iPlayerLv;
         data.maxLockedCarId = Global.gPlayerData.iMaxLockedCarId;
-        int maxPlane = Game.TableMgr.GetInstance().GetUserLevelDataDesc(Global.gPlayerData.iPlayerLv).max_plane;
-        data.parkingPlace = maxPlane;
+        data.parkingPlace = Game.TableMgr.GetInstance().GetUserLevelDataDesc(Global.gPlayerData.iPlayerLv).max_plane;
 
         //车辆信息
         int carInfoListLength = Global.gPlayerData.curItemCarId.Length;
@@ -491,8 +490,7 @@ public class ServerMgr
             sendCarInfo["pos"] = i + ";" + Global.gPlayerData.curItemCarId[i];
             carInfoList.Add(sendCarInfo);
         }
-        string carinfo = JsonMapper.ToJson(carInfoList);
-        data.carInfoList = carinfo;
+        data.carInfoList = JsonMapper.ToJson(carInfoList);
 
         data.spinFreeNum = Global.gPlayerData.SpinRewardNum;
         data.distanceRaceNum = Global.gPlayerData.iCurEndlessNum;
@@ -529,8 +527,7 @@ public class ServerMgr
                 taskInfoList.Add(sendtaskInfo);
             }
         }
-        string task = JsonMapper.ToJson(taskInfoList);
-        data.taskInfoList = task;
+        data.taskInfoList = JsonMapper.ToJson(taskInfoList);
         //购买车辆信息
         carBuyNumList.Clear();
         string carBuyFormat = "{0};{1}";
@@ -549,8 +546,7 @@ public class ServerMgr
                 carBuyNumList.Add(carbuyNum);
             }
         }
-        string carBuyNum = JsonMapper.ToJson(carBuyNumList);
-        data.carBuyNumList = carBuyNum;
+        data.carBuyNumList = JsonMapper.ToJson(carBuyNumList);
 
         data.carAddBuffLevel = ItemMgr.GetInstance().GetBuyItemLevelByType((int)ShopItemEffectType.Add);
 
@@ -571,8 +567,7 @@ public class ServerMgr
             carModelData["carModelData"] = pair.Value.ID + ";" + pair.Value.Level + ";" + pair.Value.VideoNum;
             m_CarModelDataList.Add(carModelData);
         }
-        string carmodel = JsonMapper.ToJson(m_CarModelDataList);
-        data.carModelDataList = carmodel;
+        data.carModelDataList = JsonMapper.ToJson(m_CarModelDataList);
 
         // Without callbacks, replies go to OnHttpBack and failures go to OnHttpFail.
         SendHttpToServer(data,  type,  SuccessCallback,  ErrorCallBack);
@@ -663,8 +658,7 @@ public class ServerMgr
             data.adCoin = Global.gPlayerData.iAdCoin;
             data.playerLevel = Global.gPlayerData.iPlayerLv;
             data.maxLockedCarId = Global.gPlayerData.iMaxLockedCarId;
-            int maxPlane = Game.TableMgr.GetInstance().GetUserLevelDataDesc(Global.gPlayerData.iPlayerLv).max_plane;
-            data.parkingPlace = maxPlane;
+            data.parkingPlace = Game.TableMgr.GetInstance().GetUserLevelDataDesc(Global.gPlayerData.iPlayerLv).max_plane;
 
             //车辆信息
             int carInfoListLength = Global.gPlayerData.curItemCarId.Length;
@@ -675,8 +669,7 @@ public class ServerMgr
                 sendCarInfo["pos"] = i + ";" + Global.gPlayerData.curItemCarId[i];
                 carInfoList.Add(sendCarInfo);
             }
-            string carinfo = JsonMapper.ToJson(carInfoList);
-            data.carInfoList = carinfo;
+            data.carInfoList = JsonMapper.ToJson(carInfoList);
 
             data.spinFreeNum = Global.gPlayerData.SpinRewardNum;
             data.distanceRaceNum = Global.gPlayerData.iCurEndlessNum;
@@ -711,8 +704,7 @@ public class ServerMgr
                     taskInfoList.Add(sendtaskInfo);
                 }
             }
-            string task = JsonMapper.ToJson(taskInfoList);
-            data.taskInfoList = task;
+            data.taskInfoList = JsonMapper.ToJson(taskInfoList);
             //购买车辆信息
             carBuyNumList.Clear();
             string carBuyFormat = "{0};{1}";
@@ -730,8 +722,7 @@ public class ServerMgr
                     carBuyNumList.Add(carbuyNum);
                 }
             }
-            string carBuyNum = JsonMapper.ToJson(carBuyNumList);
-            data.carBuyNumList = carBuyNum;
+            data.carBuyNumList = JsonMapper.ToJson(carBuyNumList);
 
             data.carAddBuffLevel = ItemMgr.GetInstance().GetBuyItemLevelByType((int)ShopItemEffectType.Add);
 
@@ -749,8 +740,7 @@ public class ServerMgr
                 carModelData["carModelData"] = pair.Value.ID + ";" + pair.Value.Level + ";" + pair.Value.VideoNum;
                 m_CarModelDataList.Add(carModelData);
             }
-            string carmodel = JsonMapper.ToJson(m_CarModelDataList);
-            data.carModelDataList = carmodel;
+            data.carModelDataList = JsonMapper.ToJson(m_CarModelDataList);
 
             SendHttpToServer(data, type,SuccessCallback, ErrorCallBack);
         }
@@ -843,7 +833,6 @@ public class ServerMgr
     /// </summary>
     public void SendServerFiveEarningTime()
     {
-        int fiveEarningTime = (int)Global.gPlayerData.Money5Time;
         m_AloneDataDic.Clear();
         m_AloneDataDic["fiveEarningTime"] = ((int)Global.gPlayerData.Money5Time).ToString();
         SendServerAlone(m_AloneDataDic);
@@ -948,8 +937,7 @@ public class ServerMgr
             data["diamond"] = Global.gPlayerData.iOwnDiamond;
             data["adCoin"] = Global.gPlayerData.iAdCoin;
             data["playerLevel"] = Global.gPlayerData.iPlayerLv;
-            int maxPlane = Game.TableMgr.GetInstance().GetUserLevelDataDesc(Global.gPlayerData.iPlayerLv).max_plane;
-            data["parkingPlace"] = maxPlane;
+            data["parkingPlace"] = Game.TableMgr.GetInstance().GetUserLevelDataDesc(Global.gPlayerData.iPlayerLv).max_plane;
             data["sync"] = "true";
             data["distanceMax"] = Global.gPlayerData.iMaxEndlessDistance;
             data["distanceRaceNum"] = Global.gPlayerData.iCurEndlessNum;
@@ -974,8 +962,7 @@ public class ServerMgr
                     carBuyNumList.Add(carbuyNum);
                 }
             }
-            string carBuyNum = JsonMapper.ToJson(carBuyNumList);
-            data["carBuyNumList"] = carBuyNum;
+            data["carBuyNumList"] = JsonMapper.ToJson(carBuyNumList);
 
             data["carAddBuffLevel"] = ItemMgr.GetInstance().GetBuyItemLevelByType((int)ShopItemEffectType.Add);
 
@@ -1007,8 +994,7 @@ public class ServerMgr
                     taskInfoList.Add(sendtaskInfo);
                 }
             }
-            string task = JsonMapper.ToJson(taskInfoList);
-            data["taskInfoList"] = task;
+            data["taskInfoList"] = JsonMapper.ToJson(taskInfoList);
 
             data["carModelUseId"] = Global.gPlayerData.CarModelUseId;
             m_CarModelDataList.Clear();
@@ -1019,8 +1005,7 @@ public class ServerMgr
                 carModelData["carModelData"] = pair.Value.ID + ";" + pair.Value.Level + ";" + pair.Value.VideoNum;
                 m_CarModelDataList.Add(carModelData);
             }
-            string carmodel = JsonMapper.ToJson(m_CarModelDataList);
-            data["carModelDataList"] = carmodel;
+            data["carModelDataList"] = JsonMapper.ToJson(m_CarModelDataList);
 
             // The caller's fields go in last, so they overwrite any field of the same name that
             // was built above. Their values are always strings.
@@ -1197,9 +1182,7 @@ public class ServerMgr
 
                 if (((IDictionary)initJson["result"]["roledata"]).Contains("carModelUseId"))
                 {
-                    int carModelUseId = Util.Str2Int(initJson["result"]["roledata"]["carModelUseId"].ToString());
-
-                    Global.gPlayerData.CarModelUseId = carModelUseId;
+                    Global.gPlayerData.CarModelUseId = Util.Str2Int(initJson["result"]["roledata"]["carModelUseId"].ToString());
                 }
 
               

@@ -168,14 +168,12 @@ public class ThirdPartNotifacation : MonoBehaviour
 
             if (js["result"].ContainsKey("offLineTime"))
             {
-                int offLineTime = Util.Str2Int(js["result"]["offLineTime"].ToString());
-                loginData.result.offLineTime = offLineTime;
+                loginData.result.offLineTime = Util.Str2Int(js["result"]["offLineTime"].ToString());
             }
 
             if (js["result"].ContainsKey("username"))
             {
-                string username = js["result"]["username"].ToString();
-                loginData.result.username = username;
+                loginData.result.username = js["result"]["username"].ToString();
             }
 
             //签到数据
@@ -198,77 +196,64 @@ public class ThirdPartNotifacation : MonoBehaviour
                 PlayerServerData serverData = new PlayerServerData();
                 if (roleData.ContainsKey("distanceMax"))
                 {
-                    float distanceMax = Util.Str2Float(roleData["distanceMax"].ToString());
-                    serverData.distanceMax = distanceMax;
+                    serverData.distanceMax = Util.Str2Float(roleData["distanceMax"].ToString());
                 }
                 if (roleData.ContainsKey("playerLevel"))
                 {
-                    int playerLevel = Util.Str2Int(roleData["playerLevel"].ToString());
-                    serverData.playerLevel = playerLevel;
+                    serverData.playerLevel = Util.Str2Int(roleData["playerLevel"].ToString());
                 }
                 if (roleData.ContainsKey("taskInfoList"))
                 {
                     // taskInfoList, carInfoList, carBuyNumList and carModelDataList are stored as
                     // strings, not as parsed structures.
-                    string taskInfoList = roleData["taskInfoList"].ToString();
-                    serverData.taskInfoList = taskInfoList;
+                    serverData.taskInfoList = roleData["taskInfoList"].ToString();
                 }
                 if (roleData.ContainsKey("carReducePriceLevel"))
                 {
-                    int carReducePriceLevel = Util.Str2Int(roleData["carReducePriceLevel"].ToString());
-                    serverData.carReducePriceLevel = carReducePriceLevel;
+                    serverData.carReducePriceLevel = Util.Str2Int(roleData["carReducePriceLevel"].ToString());
                 }
                 if (roleData.ContainsKey("maxLockedCarId"))
                 {
-                    int maxLockedCarId = Util.Str2Int(roleData["maxLockedCarId"].ToString());
-                    serverData.maxLockedCarId = maxLockedCarId;
+                    serverData.maxLockedCarId = Util.Str2Int(roleData["maxLockedCarId"].ToString());
                 }
                 
                 if (roleData.ContainsKey("fiveEarningTime"))
                 {
-                    int fiveEarningTime = Util.Str2Int(roleData["fiveEarningTime"].ToString());
-                    serverData.fiveEarningTime = fiveEarningTime;
+                    serverData.fiveEarningTime = Util.Str2Int(roleData["fiveEarningTime"].ToString());
                 }
                 if (roleData.ContainsKey("carInfoList"))
                 {
-                    JsonData carInfoList = roleData["carInfoList"];
-                    serverData.carInfoList = carInfoList.ToString();
+                    serverData.carInfoList = roleData["carInfoList"].ToString();
                 }
                 
                 if (roleData.ContainsKey("carAddBuffLevel"))
                 {
-                    int levelAddPar = Util.Str2Int(roleData["carAddBuffLevel"].ToString());
-                    serverData.carAddBuffLevel = levelAddPar;
+                    serverData.carAddBuffLevel = Util.Str2Int(roleData["carAddBuffLevel"].ToString());
                 }
 
                 if (roleData.ContainsKey("mapLevel"))
                 {
-                    int mapLevel = Util.Str2Int(roleData["mapLevel"].ToString());
-                    serverData.mapLevel = mapLevel;
+                    serverData.mapLevel = Util.Str2Int(roleData["mapLevel"].ToString());
                 }
 
                 if (roleData.ContainsKey("matchMapLevel"))
                 {
-                    int matchMapLevel = Util.Str2Int(roleData["matchMapLevel"].ToString());
-                    serverData.matchMapLevel = matchMapLevel;
+                    serverData.matchMapLevel = Util.Str2Int(roleData["matchMapLevel"].ToString());
                 }
 
                 if (roleData.ContainsKey("diamond"))
                 {
-                    int diamond = Util.Str2Int(roleData["diamond"].ToString());
-                    serverData.diamond = diamond;
+                    serverData.diamond = Util.Str2Int(roleData["diamond"].ToString());
                 }
 
                 if (roleData.ContainsKey("adCoin"))
                 {
-                    int adCoin = Util.Str2Int(roleData["adCoin"].ToString());
-                    serverData.adCoin = adCoin;
+                    serverData.adCoin = Util.Str2Int(roleData["adCoin"].ToString());
                 }
 
                 if (roleData.ContainsKey("join_count"))
                 {
-                    int join_count = Util.Str2Int(roleData["join_count"].ToString());
-                    serverData.join_count = join_count;
+                    serverData.join_count = Util.Str2Int(roleData["join_count"].ToString());
                 }
 
                 if (roleData.ContainsKey("join_state"))
@@ -281,8 +266,7 @@ public class ThirdPartNotifacation : MonoBehaviour
 
                 if (roleData.ContainsKey("spinFreeNum"))
                 {
-                    int free = Util.Str2Int(roleData["spinFreeNum"].ToString());
-                    serverData.spinFreeNum = free;
+                    serverData.spinFreeNum = Util.Str2Int(roleData["spinFreeNum"].ToString());
                 }
 
                 if (roleData.ContainsKey("event"))
@@ -296,42 +280,35 @@ public class ThirdPartNotifacation : MonoBehaviour
 
                 if (roleData.ContainsKey("distanceRaceNum"))
                 {
-                    int distanceRaceNum = Util.Str2Int(roleData["distanceRaceNum"].ToString());
-                    serverData.distanceRaceNum = distanceRaceNum;
+                    serverData.distanceRaceNum = Util.Str2Int(roleData["distanceRaceNum"].ToString());
                 }
 
                 if (roleData.ContainsKey("money"))
                 {
-                    string money = roleData["money"].ToString();
-                    serverData.money = money;
+                    serverData.money = roleData["money"].ToString();
                 }
 
                 if (roleData.ContainsKey("twoSpeedTime"))
                 {
-                    int twoSpeedTime = Util.Str2Int(roleData["twoSpeedTime"].ToString());
-                    serverData.twoSpeedTime = twoSpeedTime;
+                    serverData.twoSpeedTime = Util.Str2Int(roleData["twoSpeedTime"].ToString());
                 }
 
                 if (roleData.ContainsKey("carBuyNumList"))
                 {
-                    string carBuyNumList = roleData["carBuyNumList"].ToString();
-                    serverData.carBuyNumList = carBuyNumList;
+                    serverData.carBuyNumList = roleData["carBuyNumList"].ToString();
                 }
 
                 if (roleData.ContainsKey("parkingPlace"))
                 {
-                    int parkingPlace = Util.Str2Int(roleData["parkingPlace"].ToString());
-                    serverData.parkingPlace = parkingPlace;
+                    serverData.parkingPlace = Util.Str2Int(roleData["parkingPlace"].ToString());
                 }
                 if (roleData.ContainsKey("carModelUseId"))
                 {
-                    int carModelUseId = Util.Str2Int(roleData["carModelUseId"].ToString());
-                    serverData.carModelUseId = carModelUseId;
+                    serverData.carModelUseId = Util.Str2Int(roleData["carModelUseId"].ToString());
                 }
                 if (roleData.ContainsKey("carModelDataList"))
                 {
-                    JsonData carModelDataList = roleData["carModelDataList"];
-                    serverData.carModelDataList = carModelDataList.ToString();
+                    serverData.carModelDataList = roleData["carModelDataList"].ToString();
                 }
                 
                 loginData.result.roledata = serverData;
