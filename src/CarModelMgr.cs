@@ -276,22 +276,19 @@ public class CarModelMgr
         // Only a positive id counts as a found model.
         if (desc.id > 0 )
         {
-            if (!Global.gPlayerData.CarModelDataDic.ContainsKey(desc.id))
+            // The first model acquired is equipped. CreateCarModel reads CarModelUseId, so
+            // that value must be set first.
+            if (Global.gPlayerData.CarModelUseId == 0)
             {
-                // The first model acquired is equipped. CreateCarModel reads CarModelUseId, so
-                // that value must be set first.
-                if (Global.gPlayerData.CarModelUseId == 0)
-                {
-                    Global.gPlayerData.CarModelUseId = desc.id;
-                    CreateCarModel();
-                }
-                Global.gPlayerData.CarModelDataDic.Add(desc.id, new CarModelInfo(desc.id, 1, 0));
-                ThirdPartAppLogEventTool.SendGetItem("获得车模", "获得车模", "其他方式解锁", Global.gPlayerData.CarModelDataDic.Count);
-                ThirdPartEventTool.UnitCarModelNum(Global.gPlayerData.CarModelDataDic.Count);
-                // Rebuilds the grid so the new model shows as owned.
-                InitCarModelUIData(true);
-                ServerMgr.GetInstance().SendServerCarModelData();
+                Global.gPlayerData.CarModelUseId = desc.id;
+                CreateCarModel();
             }
+            Global.gPlayerData.CarModelDataDic.Add(desc.id, new CarModelInfo(desc.id, 1, 0));
+            ThirdPartAppLogEventTool.SendGetItem("获得车模", "获得车模", "其他方式解锁", Global.gPlayerData.CarModelDataDic.Count);
+            ThirdPartEventTool.UnitCarModelNum(Global.gPlayerData.CarModelDataDic.Count);
+            // Rebuilds the grid so the new model shows as owned.
+            InitCarModelUIData(true);
+            ServerMgr.GetInstance().SendServerCarModelData();
             EventManager.Trigger("UpdateOpenCarModel");
             return true;
         }
